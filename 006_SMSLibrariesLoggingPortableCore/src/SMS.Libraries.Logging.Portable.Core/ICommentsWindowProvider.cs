@@ -1,0 +1,7 @@
+namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Portable.Core
+{
+    public interface ICommentsWindowProvider
+    {
+        ICommentsWindow GetCommentsWindow();
+    }
+}

@@ -1,0 +1,13 @@
+namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
+{
+    public class RO_Functional_Usetype
+    {
+        #region Db Fields
+
+        public short ID { get; set; }
+        public string Description { get; set; }
+
+        #endregion
+
+    }
+}

@@ -1,0 +1,26 @@
+namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
+{
+    using System.Collections.Generic;
+    
+    public class Complex : OrganizationHeirarchy
+    {
+        public Complex()
+        {
+            Facilities = new HashSet<Facility>();
+        }
+    
+        public virtual Site Site { get; set; }
+        public virtual ICollection<Facility> Facilities { get; set; }
+        public override ICollection<OrganizationHeirarchy> ChildOrganizationHierarchies 
+        { 
+            get; 
+            set; 
+        }
+
+        public override OrganizationHeirarchy ParentOrganizationHierarchy
+        {
+            get { return this.Site; }
+            set { this.Site = (Site)value; }
+        }
+    }
+}

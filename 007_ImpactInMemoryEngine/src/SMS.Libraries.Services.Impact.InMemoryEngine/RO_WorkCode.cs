@@ -1,0 +1,9 @@
+namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
+{
+    public class RO_WorkCode
+    {
+        public int ID { get; set; }
+        public string Code { get; set; }
+        public string Description { get; set; }
+    }
+}

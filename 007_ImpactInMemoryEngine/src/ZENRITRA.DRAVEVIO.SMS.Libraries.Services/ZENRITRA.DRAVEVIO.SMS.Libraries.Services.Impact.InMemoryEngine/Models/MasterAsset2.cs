@@ -1,0 +1,6 @@
+namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Models
+{
+    class MasterAsset2
+    {
+    }
+}
