@@ -160,7 +160,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                         {
                             foreach (var component in components)
                             {
-                                if (currentSystem.ID != component.SYS_COMP_BLDG_SYS_ID) { currentSystem = queueOfSystems.Dequeue(); }
+                                while (currentSystem.ID != component.SYS_COMP_BLDG_SYS_ID) { currentSystem = queueOfSystems.Dequeue(); }
                                 if (currentSystem.ID != component.SYS_COMP_BLDG_SYS_ID) { throw new Exception(); }
                                 currentSystem.System_Component.Add(component);
                                 component.Building_System = currentSystem;
@@ -181,7 +181,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                         {
                             foreach (var section in sections)
                             {
-                                if (currentComponent.ID != section.SEC_SYS_COMP_ID)
+                                while (currentComponent.ID != section.SEC_SYS_COMP_ID)
                                     currentComponent = queueOfComponents.Dequeue();
                                 if (currentComponent.ID != section.SEC_SYS_COMP_ID)
                                     throw new Exception();
@@ -268,6 +268,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
 
             HierarchyObjectContext.ContinueWith(a =>
             {
+                a.Wait();
                 foreach (var mainOrg in mainOrgs)
                 {
                     mainOrg.Organization_Building.Cost_MOA.Cost_Records.ToList().ForEach(cr =>
@@ -406,11 +407,11 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                         timer.Restart();
                         _managerUtility.ComputeCommand((year - beginYear + 2) / (float)numContingencyRecords, "Loading Cost Models (" + year + " - " + (year + 9) + ")", "Analyzing Scenario");
                         List<Cost_Record> ms;
-                        if (year == beginYear - year % 10 + 30)
+                        if (year == beginYear + 30)
                             ms = ApplicationState.GSFClient.GetCostRecordsForYearsAssociatedWithIds(
                                 year, sectionIds,
                                 facilityIds,
-                                includedChildOrganizationsIds.Concat(complexids), 2029, true,  _managerUtility).ToList();
+                                includedChildOrganizationsIds.Concat(complexids), year + 9, true,  _managerUtility).ToList();
                         else
                             ms = ApplicationState.GSFClient.GetCostRecordsForYearsAssociatedWithIds(
                                 year, sectionIds,
@@ -427,13 +428,13 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                             var costModels = (from m in msfunding
                                               from f in mainOrgs.First().AllFacilities
                                               where m.COST_RECORD_BLDG_ID == f.ID
-                                              where year == m.Cost_Activity.YEAR
+                                              where year <= m.Cost_Activity.YEAR && m.Cost_Activity.YEAR <= year + 9
                                               select
                                                   new Cost
                                                   {
                                                       Alt_ID = m.Activity_Link,
                                                       Cost_FK = m.COST_RECORD_ID,
-                                                      Fiscal_Year = year,
+                                                      Fiscal_Year = m.Cost_Activity.YEAR,
                                                       Cost_Type = CostType.Activity,
                                                       Quantity = m.Quantity,
                                                       Asset = f,
@@ -628,6 +629,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                 });
                 var finished = ROObjectContext.ContinueWith(line2 =>
                 {
+                    line2.Wait();
                     _managerUtility.ComputeCommand(0, "Process Portfolio Objectives", "Analyzing Scenario");
                     MainOrganization.PortfolioConditionIndexes =
                         _lookupManager.ROObjectives.Where(ro => ro.OBJECTIVE_TYPE == ObjectiveType.CI).OrderByDescending(ro => ro.OBJECTIVE_VALUE).ToList();
@@ -638,6 +640,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                 });
                 var checkCost = finished.ContinueWith((a) =>
                 {
+                    a.Wait();
                     MainOrganization.Costs = MainOrganization.Costs.OrderBy(c => c.Fiscal_Year).ToList();
                     MainOrganization.ScenarioStart = _scenario.Start_Date;
                     MainOrganization.EventStart = _scenario.Start_Date;
@@ -651,13 +654,13 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                     _scenarioLogger.Info("Costs Sorted");
                     sw.Restart();
 
-                    _managerUtility.ComputeCommand((numContingencyRecords + 35) / numContingencyRecords, "Model Expenditures", "");
+                    _managerUtility.ComputeCommand((numContingencyRecords + 35) / (float)numContingencyRecords, "Model Expenditures", "");
                     MainOrganization.SimulateOneYear_S2(true);
                     _scenarioLogger.Info("Scenario 2 Completed");
                 });
 
                 Task.WaitAll(checkCost);
-            });
+            }).Wait();
             System.Diagnostics.Debug.WriteLine("Humpty Dumpty" + System.Threading.Thread.CurrentThread.ManagedThreadId);
         }
     }

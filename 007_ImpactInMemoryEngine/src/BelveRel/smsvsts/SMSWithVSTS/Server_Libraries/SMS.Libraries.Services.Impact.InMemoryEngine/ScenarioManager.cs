@@ -85,9 +85,9 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                         {
                             section.Component.Component_Sections.Add(section);
                         }
-                    }),
-                    Task.Run(() => 
+                    }).ContinueWith(t => 
                     {
+                        t.Wait();
                         using (var context = GetNewDisabledProxyCreationImpactContext())
                         {
                             inspections2 = context.InspectionDatas.Where(s => sections.Contains(s.Section))
@@ -295,8 +295,9 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
             LOGGING = bool.Parse(AppSettings.GetStringValue("Logging", "False"));
         }
 
-        public ScenarioManager(string commaSeparatedScenarioIDs)
+        public ScenarioManager(string commaSeparatedScenarioIDs, bool prevFY = false)
         {
+            _prevFY = prevFY;
             WeightConfig weightConfig = null;
             if (commaSeparatedScenarioIDs != "")
             {
@@ -412,8 +413,8 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
 
                 fcie -= (fcie == 0) ? 0.5 : 0;
                 fcia -= (fcia == 0) ? 0.5 : 0;
-                rsle -= (fcie == 0) ? 0.5 : 0;
-                rsla -= (fcia == 0) ? 0.5 : 0;
+                rsle -= (rsle == 0) ? 0.5 : 0;
+                rsla -= (rsla == 0) ? 0.5 : 0;
 
                 _scenario._complex.FCI_EXT_INIT = fcie;
                 _scenario._complex.FCI_ACT_INIT = fcia;
@@ -457,7 +458,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         }
 
         public ScenarioManager(string commaSeparatedScenarioIDs, int year, bool prevFY) :
-            this(commaSeparatedScenarioIDs)
+            this(commaSeparatedScenarioIDs, prevFY)
         {
             _prevFY = prevFY;            
         }
@@ -571,7 +572,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                            
             };
             //Checks if stack is empty after ending loop. Has new work been added? If yes, then continue loop.
-            } while (CampaignStack.Count > 0);
+            } while (CampaignStack.Count > 0 && !IsCancelled());
         }
 
 
