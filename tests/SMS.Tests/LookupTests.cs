@@ -205,6 +205,12 @@ INSERT INTO RO_SubIssueDisallowed VALUES (10, 1, 2), (11, 3, 1);";
         }
 
         [Fact]
+        public void UnsavedMdiValueHasTheEmptyId()
+        {
+            Assert.Equal(Guid.Empty, new MDIValue().ID);
+        }
+
+        [Fact]
         public void LookupsGiveTheirXmlNodes()
         {
             var doc = new XmlDocument();

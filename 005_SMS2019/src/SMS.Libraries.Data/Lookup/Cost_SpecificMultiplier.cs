@@ -99,7 +99,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup
             if (obj is Cost_SpecificMultiplier)
             {
                 Cost_SpecificMultiplier objCompare = (Cost_SpecificMultiplier)obj;
-                ret = objCompare.Description.CompareTo(this.Description);
+                ret = this.Description.CompareTo(objCompare.Description);
             }
             return ret;
         }

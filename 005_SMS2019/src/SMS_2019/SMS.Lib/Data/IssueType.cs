@@ -35,7 +35,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup
 		{
 			get
 			{
-				return new Guid(Conversions.ToString(base.get_CellValue(IssueType.ID_COL)));
+				return (base.get_CellValue(IssueType.ID_COL) == null) ? default(Guid) : new Guid(Conversions.ToString(base.get_CellValue(IssueType.ID_COL)));
 			}
 		}
 

@@ -25,7 +25,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup
 		}
 		
 		public Guid ID {
-			get { return new Guid(Conversions.ToString(this[ID_COL])); }
+			get { return this[ID_COL] == null ? new Guid() : new Guid(Conversions.ToString(this[ID_COL])); }
 		}
 		private string IDString {
 			set { this[ID_COL] = new Guid(value); }

@@ -64,7 +64,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup
             if (obj is Building_SubStatus)
             {
                 Building_SubStatus tmp = (Building_SubStatus)obj;
-                result = string.Compare(Convert.ToString(this.ID), Convert.ToString(tmp.ID));
+                result = this.ID.CompareTo(tmp.ID);
             }
             return result;
         }
