@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 using ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine;
+using ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Managers;
+using ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Modules;
 
 namespace SMS.Tests
 {
@@ -56,6 +58,19 @@ namespace SMS.Tests
         }
 
         [Fact]
+        public void TheComplexsHvacZoneRecordComesBeforeTheZeroZoneRecordOfTheSameCmc()
+        {
+            var book = new RSL_Set { RSLSet_ID = Guid.NewGuid() };
+            foreach (var r in new[] { Rsl(10, 0, 40), Rsl(10, 3, 30) })
+                book.RSL_Records.Add(r);
+            var (org, sections) = Portfolio(book, (10, 1));
+
+            new ScenarioManager.SetupScenarioManager(new LookupDataManager(null), org).AddDesignLifeInformation();
+
+            Assert.Equal((short)30, sections[0].DesignLife.ServiceLife);
+        }
+
+        [Fact]
         public void ASectionWithoutADesignLifeRecordFailsTheStepNamingItsCmc()
         {
             var book = new RSL_Set { RSLSet_ID = Guid.NewGuid() };
@@ -106,6 +121,50 @@ namespace SMS.Tests
 
             Assert.Equal("One or more Section CMC's are missing Component Index.", error.Message.Split(" (")[0]);
             Assert.Contains(sections[0].ID.ToString(), Assert.Single(error.InnerExceptions).Message);
+        }
+
+        [Fact]
+        public void TheModifierManagerLeavesOnlyTheModifiersStillInForceOnTheAsset()
+        {
+            var (_, sections) = Portfolio(new RSL_Set(), (10, 1));
+            var inForce = new CostModifier { CostModifierMultiplier = 2 };
+            sections[0].CostModifiers.Add(inForce);
+            sections[0].CostModifiers.Add(new CostModifier { CostModifierMultiplier = 3, EndDate = new DateTime(2009, 12, 31) });
+
+            var found = new CostModifierManager(sections[0], new DateTime(2010, 1, 1)).FindAndProcessFutureModifiers();
+            sections[0].UpdateCalculatedCostModifiers();
+
+            Assert.Equal(new[] { inForce }, found);
+            Assert.Equal(new[] { inForce }, sections[0].CostModifiers);
+            Assert.Equal(2, sections[0].CalculatedCostModifier);
+        }
+
+        [Fact]
+        public void AnEmptyBetaShiftFactorKeepsTheDefaultOfOne()
+        {
+            var config = new ConfigurationManager(new List<Configuration> {
+                new Configuration { ConfigName = "FiscalStartDate", ConfigValue = "2000-10-01" },
+                new Configuration { ConfigName = "UseUniformat", ConfigValue = "false" },
+                new Configuration { ConfigName = "AutoCreateCritical", ConfigValue = "false" },
+                new Configuration { ConfigName = "BetaShiftFactor", ConfigValue = "" } });
+
+            Assert.Equal(1.0, config.BetaShiftFactor);
+        }
+
+        // the rows the standards and the prioritization read, for a scenario year other than today's
+        [Fact]
+        public void MasterBuildingRowsCountTheYearsSinceInspectionFromTheScenarioDate()
+        {
+            var (org, sections) = Portfolio(new RSL_Set(), (10, 1));
+            sections[0].RO_CMC = new RO_CMC { ID = 10 };
+            sections[0].InspectionDatas.Add(new Inspection_Data { InspectionDate = new DateTime(2000, 6, 1) });
+            var site = org.Sites.Single();
+
+            var row = Assert.Single(WorkQueryLists.GetMasterBuilding3(site, new DateTime(2010, 6, 1)));
+            var facilityRow = Assert.Single(WorkQueryLists.GetMasterBuilding3(site.Complexes.Single().Facilities.Single(), new DateTime(2010, 6, 1)));
+
+            Assert.Equal(10, row.YearsSinceInsp);
+            Assert.Equal((null, 10), (facilityRow.SITE_ID, facilityRow.YearsSinceInsp));   // a facility's rows carry no site
         }
     }
 }

@@ -154,6 +154,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                 {
                     systems = systems.ToSortedSet(s=>s.BLDG_SYS_BLDG_ID, s=>s.ID);
                     var facilitiesCopy = new Queue<Facility>(facilities.OrderBy(f => f.ID));
+                    if(facilitiesCopy.Count == 0) { return; }
                     var currentFacility = facilitiesCopy.Dequeue();
                     try
                     {
@@ -176,6 +177,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                 {
                     functionalAreas = functionalAreas.ToSortedSet(x=>x.BLDG_ID, x=> x.ID);
                     var facilitiesCopy = new Queue<Facility>(facilities.OrderBy(f => f.ID));
+                    if(facilitiesCopy.Count == 0) { return; }
                     var currentFacility = facilitiesCopy.Dequeue();
                     try
                     {

@@ -26,7 +26,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                 RSL_Records.Where(
                     r => (r.Key1 == cmcId && r.ReferenceLevel == 6 && (r.HVACZone == iHvacZone ||
                           r.HVACZone == 0)));
-            return results.FirstOrDefault();
+            return results.OrderByDescending(r => r.HVACZone == iHvacZone).FirstOrDefault();
         }
     }
 }

@@ -121,6 +121,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                         _FCIPolicies.Add(fciPolicy);
                     }
                 }
+                ob.FCIPolicy = _FCIPolicies.FirstOrDefault(p => p.FCIPolicyID == ob.FCIPolicy_Link);
             }
         }
     }

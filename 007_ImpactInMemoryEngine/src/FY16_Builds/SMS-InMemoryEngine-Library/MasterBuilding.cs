@@ -78,7 +78,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
 
         public MasterBuilding3(Site site, Complex complex, Facility facility, Building_System system, System_Component component, Component_Section section, ComponentSectionWorkItem workitem, DateTime currentDate)
         {
-            this.SITE_ID = site.ID;
+            this.SITE_ID = site == null ? (Guid?)null : site.ID;
             this.COMPLEX_ID = complex == null ? (Guid?)null : complex.ID;
             this.Facility_ID = facility == null ? (Guid?)null : facility.ID;
             this.BLDG_BLDG_CODE = facility == null ? (bool?)null : facility.BLDG_BLDG_CODE;
@@ -126,7 +126,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
             this.CMC_CTYPE_LINK = section == null ? (short?)null : section.RO_CMC.CMC_CTYPE_LINK;
             this.CMC_CII = section == null ? (double?)null : section.RO_CMC.CMC_CII;
             this.LatestInsp = section == null ? (DateTime?)null : section.LatestInspectionData(currentDate) == null ? (DateTime?)null : section.LatestInspectionData(currentDate).InspectionDate;
-            this.YearsSinceInsp = section == null ? (int?)null : section.LatestInspectionData(currentDate) == null ? (int?)null : section.LatestInspectionData(currentDate).InspectionDate == null ? (int?)null : (int?)Math.Floor((DateTime.Now - section.LatestInspectionData(currentDate).InspectionDate.Value).TotalDays / 365d);
+            this.YearsSinceInsp = section == null ? (int?)null : section.LatestInspectionData(currentDate) == null ? (int?)null : section.LatestInspectionData(currentDate).InspectionDate == null ? (int?)null : (int?)Math.Floor((currentDate - section.LatestInspectionData(currentDate).InspectionDate.Value).TotalDays / 365d);
             this.Area_ID = section == null ? (Guid?)null : section.Functional_Area == null ? (Guid?)null : section.Functional_Area.ID;
             this.FA_FI = section == null ? (double?)null : section.Functional_Area == null ? (double?)null : section.Functional_Area.FI;
             this.FA_CI = section == null ? (double?)null : section.Functional_Area == null ? (double?)null : section.Functional_Area.CI;

@@ -51,9 +51,9 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             {
                 dbActionTask.Wait();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                throw new Exception("Database action failed on resource: " + resource);
+                throw new Exception("Database action failed on resource: " + resource, ex);
             }
             finally
             {

@@ -15,7 +15,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             UseUniformat = Boolean.TryParse(configs.First(c => c.ConfigName == "UseUniformat").ConfigValue, out UseUniformat) ? UseUniformat : Convert.ToBoolean(Int32.Parse(configs.First(c => c.ConfigName == "UseUniformat").ConfigValue));
             AutoCreateCritical = Boolean.TryParse(configs.First(c => c.ConfigName == "AutoCreateCritical").ConfigValue, out AutoCreateCritical) ? AutoCreateCritical : Convert.ToBoolean(Int32.Parse(configs.First(c => c.ConfigName == "AutoCreateCritical").ConfigValue));
             if (configs.FirstOrDefault(c => c.ConfigName == "BetaShiftFactor") != null) 
-                Double.TryParse(configs.First(c => c.ConfigName == "BetaShiftFactor").ConfigValue, out this.BetaShiftFactor);
+                BetaShiftFactor = Double.TryParse(configs.First(c => c.ConfigName == "BetaShiftFactor").ConfigValue, out double betaShiftFactor) ? betaShiftFactor : BetaShiftFactor;
         }
 
         public DateTime FiscalStartDate;

@@ -64,7 +64,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
 											RSL_Record rslRecordByCMC = null;
 											try
 											{
-												rslRecordByCMC = rslByHvac.Where(r => r.Key1.Value == cmcId).First();
+												rslRecordByCMC = rslByHvac.Where(r => r.Key1.Value == cmcId).OrderByDescending(r => r.HVACZone == hvacZone).First();
 											}
 											catch (Exception)
 											{
