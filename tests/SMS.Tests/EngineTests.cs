@@ -243,6 +243,54 @@ namespace SMS.Tests
             Assert.Equal(90, building.FCI.Value, 9);
         }
 
+        [Fact]
+        public void Rollup_ABuildingWithoutAReplacementCostGetsTheFciOfAZeroOne()
+        {
+            var p = new Portfolio();
+            var building = p.AddBuilding(p.AddComplex(), 100000);
+            var s = p.AddSection(building, 101, 1000, 2005, new DateTime(2020, 6, 1), 70);
+            building.Replacement_Cost = null;
+
+            p.Rollup(Now);
+
+            Assert.Equal(s.ProjectedCI.Value, building.CI.Value, 9);
+            Assert.Equal(0, building.FCI);
+            Assert.Equal(0m, p.Site.ORG_NONEMPTY_PRV);
+        }
+
+        [Fact]
+        public void PaintInspection_IsTheLatestWithAPaintRating_OrNoneWithoutOne()
+        {
+            var p = new Portfolio();
+            var building = p.AddBuilding(p.AddComplex(), 100000);
+            Assert.Null(p.AddSection(building, 101, 1000, 2015, null, 0).LatestPaintInspectionData(Now));   // never inspected
+
+            var s = p.AddSection(building, 102, 1000, 2015, new DateTime(2021, 6, 1), 90);
+            var rated = s.InspectionDatas.Single();
+            rated.INSP_DATA_CCI = 80;
+            s.InspectionDatas.Add(new Inspection_Data { INSP_DATA_ID = Guid.NewGuid(), Component_Section = s, InspectionDate = new DateTime(2023, 6, 1), INSP_DATA_CI = 85, INSP_DATA_CCI = -1, INSP_Source = "Inspection" });
+            Assert.Null(s.LatestPaintInspectionData(new DateTime(2020, 1, 1)));   // none by then
+            Assert.Same(rated, s.LatestPaintInspectionData(Now));                 // the latest has no paint rating
+            Assert.Same(rated, s.LatestPaintInspectionData());                    // without a date: as of today
+
+            rated.INSP_DATA_CCI = -1;
+            Assert.Null(s.LatestPaintInspectionData(Now));
+        }
+
+        [Fact]
+        public void PaintedSection_AnInspectionLoadedWithoutASourceIsAnInspection()
+        {
+            var p = new Portfolio();
+            var s = p.AddSection(p.AddBuilding(p.AddComplex(), 100000), 101, 1000, 2020, new DateTime(2021, 6, 1), 90);
+            s.Painted = true;
+            s.InspectionDatas.Single().INSP_Source = null;
+
+            CI_Manager.RecalculateSectionCurvesRSLAndConditionIndexes(s, new DateTime(2023, 6, 1), 1.0);
+
+            Assert.Equal(Inspection_Data.Sources.Inspection, s.InspectionDatas.Single().InspectionSource);
+            Assert.Equal(100 - 3 * 60 / 7.0, s.ProjectedCCI.Value, 9);
+        }
+
         // ---------------------------------------------------------------- J7.2 costs
 
         [Fact]
@@ -288,6 +336,30 @@ namespace SMS.Tests
             new Cost_Manager(p.Lookups).UpdateCostsForInflation(p.Site, 2020, 2025);
             Assert.Equal(12000, s.ReplacementCost.Value, 9);
             Assert.Equal(120000m, building.Replacement_Cost);
+        }
+
+        [Fact]
+        public void Inflation_OfAYearWithoutARecordStartsFromTheRecordBeforeIt_OrTheEarliest()
+        {
+            var p = new Portfolio();
+
+            Assert.Equal(120 / 106.0, Cost_Manager.InflationAdjustment(p.Inflation, 2022, 2025), 12);   // 100 -> 103 -> 106
+            Assert.Equal(1.2, Cost_Manager.InflationAdjustment(p.Inflation, 2015, 2025), 12);           // an old cost year: 100
+        }
+
+        [Fact]
+        public void Costs_AreZeroWithoutTheActivityInTheLookupsOrWithoutACostBook()
+        {
+            var p = new Portfolio();
+            var building = p.AddBuilding(p.AddComplex(), 100000);
+            var s = p.AddSection(building, 101, 100000, 2005, new DateTime(2020, 6, 1), 70);
+
+            p.Lookups.CostActivities.Remove(p.Paint);
+            Assert.Equal(0, Cost_Manager.ComputeSectCosts(p.Lookups, s, Cost_Manager.SectCostActivity.Paint, 2025, p.Moa));
+
+            p.Lookups.CostActivities.Add(new Cost_Activity { ID = Guid.NewGuid(), Name = "Replace", Level = "Building" });
+            p.Site.Organization_Building.Cost_MOA = null;
+            Assert.Equal(0, Cost_Manager.ComputeBldgCosts(p.Lookups, building, Cost_Manager.BldgCostActivity.Replace, 2025));
         }
 
         [Fact]

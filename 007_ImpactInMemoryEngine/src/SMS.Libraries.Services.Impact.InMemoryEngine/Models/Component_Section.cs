@@ -258,7 +258,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         {
             Inspection_Data retVal = this.LatestInspectionData(currentDate);
 
-            if (retVal.InspectionDate == InitialInspectionData?.InspectionDate)
+            if (retVal == null || retVal.InspectionDate == InitialInspectionData?.InspectionDate)
             {
                 retVal = null;
                 return retVal;
@@ -270,8 +270,8 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                 {
                     retVal = this.InspectionDatas
                         .Where(insp => insp.CCI() != -1
-                            && insp.InspectionDate != null && insp.InspectionDate <= currentDate)
-                        .Aggregate((insp, inspX) => inspX.InspectionDate > insp.InspectionDate ? inspX : insp);
+                            && insp.InspectionDate != null && insp.InspectionDate <= (currentDate ?? DateTime.Now))
+                        .DefaultIfEmpty().Aggregate((insp, inspX) => inspX.InspectionDate > insp.InspectionDate ? inspX : insp);
                 }
                 else
                 {

@@ -156,6 +156,11 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                 oCostBook = oOrgBldg.Cost_MOA;
             }
 
+            if (oCostBook == null)
+            {
+                return 0;
+            }
+
             if (eActivity == BldgCostActivity.Modernize)
             {
                 return RoundToNearest(CostWithUnits(lookupManager,
@@ -555,7 +560,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                     dEstFactor = 1;
                 }
 
-                dCost = Convert.ToDouble(dUnitCost * dAcf * dQuantity * (bRoofAycApps ? 1 : dSizeFactor) * dMultiCost * dEstFactor * (dCurrIndex / dYearIndex));
+                dCost = Convert.ToDouble(dUnitCost * dAcf * dQuantity * (bRoofAycApps ? 1 : dSizeFactor) * dMultiCost * dEstFactor * (dYearIndex > 0 ? dCurrIndex / dYearIndex : 1));
 
                 if (b_Is_CostRepairFactor)
                 {
@@ -651,7 +656,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 
         public static Cost_Activity CostActivity(LookupDataManager lookupManager, string sName, string sLevel)
         {
-            return  lookupManager.CostActivities.Where(ca => ca.Name == sName && ca.Level == sLevel).First();
+            return  lookupManager.CostActivities.Where(ca => ca.Name == sName && ca.Level == sLevel).FirstOrDefault();
         }
 
         public static double RepairAdjustment(RSL_Record sl, double? currentCI, double dCostRepairFactor)
@@ -736,7 +741,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
         {
             int yearFromInflationIndex = InflationIndexByYear(oIS, yearFrom);
             int yearToInflationIndex = InflationIndexByYear(oIS, yearTo);
-            double inflationMultiplier = (double)yearToInflationIndex / yearFromInflationIndex;
+            double inflationMultiplier = yearFromInflationIndex > 0 ? (double)yearToInflationIndex / yearFromInflationIndex : 1;
 
             sections.ForEach(s => s.ReplacementCost = s.ReplacementCost * inflationMultiplier);
         }
@@ -749,9 +754,9 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             int iIndex;
             if (year == null)
             {
-                // Get the InflationRate for a year BEFORE this one.
+                // Get the InflationRate for a year BEFORE this one (the earliest year when none is before it).
                 var iif = (from f in oIS.Inflation_Records where f.InflationSet_Link == oIS.InflationSet_ID select f).ToList();
-                Inflation_Record iir = (iif.Aggregate((i1, i2) => i1.Year > i2.Year ? i1 : i2));
+                Inflation_Record iir = (iif.Where(f => f.Year < iYear).DefaultIfEmpty(iif.Aggregate((i1, i2) => i1.Year < i2.Year ? i1 : i2)).Aggregate((i1, i2) => i1.Year > i2.Year ? i1 : i2));
                 iIndex = (int)(iir.Index ?? 0);
 
                 for (int x = (int)iir.Year + 1; x <= iYear; x++)

@@ -189,13 +189,12 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Analyze
             var costModifiers = new Dictionary<Guid, CostModifierTotals>();
             if (!string.IsNullOrEmpty(entityConnectionString))
             {
-                var myContext = new ImpactContext(entityConnectionString);
+                using var myContext = new ImpactContext(entityConnectionString);
                 foreach (var y in myContext.Database.SqlQuery<CostModifierTotals>("Select SEC_ID, TotalAdderValue, TotalMultiplierValue from cm_GetAppliedModifierValuesAllSections where SEC_ID = @FacID",
                                                                    new SqlParameter("@FacID", oSectInfo.Section.ID)).ToList())
                 {
                     costModifiers[oSectInfo.Section.ID] = y;
                 }
-                myContext.Dispose();
 
                 // Calc the work action costs
                 oPaint.WorkCost = Cost_Manager.ComputeSectCosts(_lookupManager, oSectInfo.Section,

@@ -101,7 +101,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         {
             get
             {
-                switch (this.INSP_Source.ToLower())
+                switch (this.INSP_Source?.ToLower())
                 {
                     case "roofer":
                         return Sources.Roofer;

@@ -378,7 +378,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 			#endregion
 
 			facility.FCI = GeneralFundings != null
-				? ((facility.Replacement_Cost != 0) ? (double?)((1d - (GeneralFundings / (double)facility.Replacement_Cost)) * 100d) : 0d)
+				? (((facility.Replacement_Cost ?? 0) != 0) ? (double?)((1d - (GeneralFundings / (double)facility.Replacement_Cost)) * 100d) : 0d)
 				: (double?)100;
 			return FI_CI;
 		}
@@ -408,7 +408,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 		/// Averages the FI of the functional areas of a building, weighted by area size.
 		/// </summary>
 		/// <param name="facility"></param>
-		/// <returns name="score">area-weighted FI, or null when the building has no functional areas</returns>
+		/// <returns name="score">area-weighted FI, or null when the building has no functional areas or none with a size</returns>
 		public double? CalculateScenarioBuildingFunctionalAreadFI(Facility facility)
 		{
 
@@ -416,7 +416,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 			{
 				var sumAreas = facility.FunctionalAreas.Sum(fa => ((fa.FI ?? 100) * fa.AreaSize));
 				var sum = facility.FunctionalAreas.Sum(fa => fa.AreaSize);
-				var baseFIVar = sumAreas / sum;
+				var baseFIVar = sum != 0 ? sumAreas / sum : null;
 				return (double?)baseFIVar;
 			}
 			else
