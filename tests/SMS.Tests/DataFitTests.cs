@@ -72,6 +72,16 @@ namespace SMS.Tests
         }
 
         [Fact]
+        public void NumberInExponentNotationEndsBeforeAnOperator()
+        {
+            Assert.Equal(2500.0, Define("2.5E+3").CalculateValue());
+            Assert.Equal(199.0, Define("2E2-1").CalculateValue());
+            var expression = Define("2E2+x - 1.5e-2*x");
+            expression.ExpressionParameters["x"].Value = 2;
+            Assert.Equal(201.97, expression.CalculateValue(), 12);
+        }
+
+        [Fact]
         public void ModelInUserLocaleIsConvertedToEnglish()
         {
             var saved = CultureInfo.CurrentCulture;
@@ -120,6 +130,14 @@ namespace SMS.Tests
         public void SpecialFunctionsMatchKnownValues(string model, double expected)
         {
             Assert.Equal(expected, Define(model).CalculateValue(), Math.Abs(expected) * 1e-6);
+        }
+
+        [Fact]
+        public void BesselY0BelowEightMatchesKnownValues()
+        {
+            // scipy.special.y0; the approximation holds to about 1e-8 here
+            Assert.Equal(-3.005455637083646, Define("y0(0.01)").CalculateValue(), 5e-8);
+            Assert.Equal(-1.5342386513503667, Define("y0(0.1)").CalculateValue(), 5e-8);
         }
 
         [Fact]
@@ -224,6 +242,7 @@ namespace SMS.Tests
             regression.SetModelDefinition(new ModelDefinition { Y = "a*exp(-b*x) + c" });
             var parameters = regression.RegressionParameters;
             Assert.Equal(29, ErrorCode(() => parameters["a"].Value.ToString()));
+            Assert.Equal(29, ErrorCode(() => parameters.CalculateCovariance("a", "b")));
             regression.Solve(data);
 
             // reference: scipy.optimize.curve_fit on the same data

@@ -107,7 +107,7 @@ namespace DataFitX3
 						text = Strings.Left(mintEInput, 1);
 						mintEInput = Strings.Mid(mintEInput, 2);
 					}
-					while (Operators.CompareString(text, "0", false) >= 0 & Operators.CompareString(text, "9", false) <= 0 | Operators.CompareString(text, "-", false) == 0 | Operators.CompareString(text, "+", false) == 0);
+					while (Operators.CompareString(text, "0", false) >= 0 & Operators.CompareString(text, "9", false) <= 0 | (Operators.CompareString(text, "-", false) == 0 | Operators.CompareString(text, "+", false) == 0) & Operators.CompareString(Strings.LCase(Strings.Right(mintESpelling, 1)), "e", false) == 0);
 				}
 				mintEInput = text + mintEInput;
 			}

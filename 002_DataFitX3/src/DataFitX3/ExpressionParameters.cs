@@ -112,12 +112,12 @@ namespace DataFitX3
 		internal void RemoveAll()
 		{
 			//used when removing an element from the collection
-            //vntIndexKey contains the Key, since we are iterating through the collection.
+            //the current item is always the first one, since we are iterating through the collection.
 			//Syntax: Collection.Remove(xyz)
 			
 			foreach (ExpressionParameter objExParm in mCol)
 			{
-				mCol.Remove(objExParm.Name);
+				mCol.Remove(1);
 			}
 			
 		}

@@ -150,7 +150,7 @@ namespace DataFitX3
             {
                 oParameter = (RegressionParameter) enumParameter.Current;
 
-                _with4.Remove(oParameter.Name);
+                _with4.Remove(1);
             }
         }
 
@@ -269,7 +269,7 @@ namespace DataFitX3
                             modCommon.DFX_ERR_HELP_FILE, 10029);
                 }
             }
-            catch (Exception e)
+            catch (Exception e) when (mblnIsSolved)
             {
                 ProjectData.SetProjectError(e);
                 Information.Err()

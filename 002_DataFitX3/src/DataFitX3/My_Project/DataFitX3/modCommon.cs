@@ -2995,7 +2995,7 @@ namespace DataFitX3
 				y = Math.Pow(X, 2.0d);
 				P = p1 + p2 * y + p3 * Math.Pow(y, 2.0d) + p4 * Math.Pow(y, 3.0d) + p5 * Math.Pow(y, 4.0d) + p6 * Math.Pow(y, 5.0d);
 				Q = Q1 + q2 * y + q3 * Math.Pow(y, 2.0d) + q4 * Math.Pow(y, 3.0d) + q5 * Math.Pow(y, 4.0d) + q6 * Math.Pow(y, 5.0d);
-				a = P / Q + 0.636619722d * bessj0(ref X) * Math.Log(X);
+				a = P / Q + 0.636619772d * bessj0(ref X) * Math.Log(X);
 			}
 			else
 			{
