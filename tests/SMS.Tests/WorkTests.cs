@@ -351,6 +351,86 @@ namespace SMS.Tests
         }
 
         [Fact]
+        public void PrioritizeWorkItemsCountsAnObjectiveWithNoWeightAsWeightZero()
+        {
+            var g = new Graph();
+            var ci = g.Measure("SEC_PROJECTED_CI", "N", intervalType: "CI");
+            g.Interval(0, 100, "CI");
+            var type = g.Measure("MBType", "S");
+            var main = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = "Main", OType = "O", Weight = 1 };
+            var byCI = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = "Condition", OType = "M", Weight = 3, MeasureType = ci, ParentObjective = main };
+            var byType = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = "Mission", OType = "M", Weight = null, MeasureType = type, ParentObjective = main };
+            byCI.PSMeasureLabels.Add(new PSMeasureLabel { LinkMin = "60", LinkMax = "100", PointValue = 20 });
+            byType.PSMeasureLabels.Add(new PSMeasureLabel { LinkMin = "Hospital", PointValue = 100 });
+            main.SubObjectives.Add(byCI); main.SubObjectives.Add(byType);
+            g.OB.PrioritizationScheme = new PrioritizationScheme { PrefSet_ID = Guid.NewGuid(), Name = "Scheme" };
+            foreach (var o in new[] { main, byCI, byType }) g.OB.PrioritizationScheme.PSObjectives.Add(o);
+            var fair = g.Item(g.Section(g.Building("H", type: "Hospital"), 1, 2000, 80), g.Repair, 1000, 0);
+
+            new PrioritizationSchemeManager(g.Lookup).PrioritizeWorkItems(g.Site, FY, Today);
+
+            Assert.Equal(20, fair.Score.Value, 6);   // CI 60-100: 20 points x weight 1; the mission measure has no weight
+        }
+
+        [Fact]
+        public void ASplitWithNoOtherwiseKeepsTheEarlierSplitsOtherwiseScores()
+        {
+            var g = new Graph();
+            g.Interval(0, 100, "CI");
+            var main = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = "Main", OType = "O", Weight = 1 };
+            var byType = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = "By type", OType = "S", Weight = 1, MeasureType = g.Measure("MBType", "S"), ParentObjective = main };
+            var byHistory = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = "By history", OType = "S", Weight = 1, MeasureType = g.Measure("BLDG_HIST", "B"), ParentObjective = main };
+            main.SubObjectives.Add(byType); main.SubObjectives.Add(byHistory);
+            var objectives = new List<PSObjective> { main, byType, byHistory };
+            foreach (var (split, name, points) in new[] { (byType, "Office", 100.0), (byType, "Otherwise", 50.0), (byHistory, "False", 40.0) })
+            {
+                var category = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = name, OType = "C", CategoryID = name, Weight = 1, ParentObjective = split };
+                var measure = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = name + " CI", OType = "M", Weight = 1,
+                    MeasureType = g.Measure("SEC_PROJECTED_CI", "N", intervalType: "CI"), ParentObjective = category };
+                measure.PSMeasureLabels.Add(new PSMeasureLabel { LinkMin = "0", LinkMax = "100", PointValue = points });
+                split.SubObjectives.Add(category); category.SubObjectives.Add(measure);
+                objectives.AddRange(new[] { category, measure });
+            }
+            g.OB.PrioritizationScheme = new PrioritizationScheme { PrefSet_ID = Guid.NewGuid(), Name = "Two splits" };
+            objectives.ForEach(o => g.OB.PrioritizationScheme.PSObjectives.Add(o));
+            var office = g.Item(g.Section(g.Building("O"), 1, 2000, 80), g.Repair, 1000, 0);
+            var store = g.Item(g.Section(g.Building("S", type: "Store"), 2, 2000, 80), g.Repair, 1000, 0);
+
+            new PrioritizationSchemeManager(g.Lookup).PrioritizeWorkItems(g.Site, FY, Today);
+
+            Assert.Equal(0.5 * 100 + 0.5 * 40, office.Score.Value, 6);   // Office measure, and the not-historic measure of the second split
+            Assert.Equal(0.5 * 50 + 0.5 * 40, store.Score.Value, 6);     // the first split's Otherwise measure stays
+        }
+
+        [Fact]
+        public void LatestAssessmentSetLeavesOutAnInstanceWithNoSetDueAfterTheDate()
+        {
+            var g = new Graph();
+            var b = g.Building("B");
+            var assessment = new Assessment { ID = Guid.NewGuid() };
+            var done = new AssessmentInstance { ID = Guid.NewGuid(), Assessment = assessment, Date = new DateTime(2025, 1, 1) };
+            var planned = new AssessmentInstance { ID = Guid.NewGuid(), Assessment = assessment, Date = new DateTime(2026, 1, 1), FutureDate = new DateTime(2028, 1, 1) };
+            b.AssessmentInstances.Add(done); b.AssessmentInstances.Add(planned);
+
+            var latest = ManagerHelper.GetScenarioLatestAssessmentSet(b, Today, new[] { assessment });
+
+            Assert.Same(done, Assert.Single(latest.AssessmentInstances));
+        }
+
+        [Fact]
+        public void ClearPerformanceRecordsClearsTheWholeHierarchy()
+        {
+            var g = new Graph();
+            var b = g.Building("B");
+            foreach (IHavePerformanceRecords owner in new IHavePerformanceRecords[] { g.Org, g.Site, g.Complex, g.OB, b })
+                owner.PerformanceRecords.Add(new Performance_Record { PerfRecID = Guid.NewGuid(), OwnerLink = owner.ID, Metric = "CI", Year = (short)FY, Value = 80 });
+
+            g.Org.ClearPerformanceRecords();
+
+            Assert.Empty(g.Org.GetPerformanceRecordsRecursive());
+        }
+
+        [Fact]
         public void FundWorkItemsSpendsTheSourcesInOrderByPriority()
         {
             var g = new Graph();

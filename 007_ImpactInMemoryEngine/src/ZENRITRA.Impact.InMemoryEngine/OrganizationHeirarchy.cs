@@ -63,6 +63,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         {
             PerformanceRecords.Clear();
             Organization_Building.ClearPerformanceRecords();
+            ChildOrganizationHierarchies.ToList().ForEach(x => x.ClearPerformanceRecords());
             AllFacilities.ToList().ForEach(x => x.ClearPerformanceRecords());
         }
 

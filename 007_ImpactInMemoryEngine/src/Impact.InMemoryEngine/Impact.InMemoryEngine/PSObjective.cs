@@ -67,7 +67,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                     case "C":
                         dTotal = 0;
                         foreach (PSObjective oSubObjective in this.SubObjectives)
-                            dTotal += (double)oSubObjective.Weight;
+                            dTotal += oSubObjective.Weight ?? 0;
                         if (dTotal > 0)
                             foreach (PSObjective oSubObjective in this.SubObjectives)
                             {
@@ -106,7 +106,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         /// <param name="dParentWgt">pass in parent's overall weight</param>
         public void RefreshOverallWeights(double dParentWgt)
         {
-            WeightOverall = WeightNormal.Value * dParentWgt;
+            WeightOverall = (WeightNormal ?? 0) * dParentWgt;
 
             if (SubObjectives.Count > 0)
             {

@@ -25,7 +25,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         public override ICollection<OrganizationHeirarchy> ChildOrganizationHierarchies
         {
             get { return Complexes.Select(c => c as OrganizationHeirarchy).ToList(); }
-            set { Complexes = (ICollection<Complex>)value; }
+            set { Complexes = new HashSet<Complex>(value.Cast<Complex>()); }
         }
 
         public override OrganizationHeirarchy ParentOrganizationHierarchy

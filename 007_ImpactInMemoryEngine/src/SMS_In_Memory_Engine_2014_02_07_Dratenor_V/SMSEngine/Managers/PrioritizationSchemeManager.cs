@@ -110,7 +110,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                 {
 
                     if (StatusChange != null)
-                        StatusChange("Calculating work item scores for Measure: " + oObjective.Name, (double)(i / m_Measures.Count));
+                        StatusChange("Calculating work item scores for Measure: " + oObjective.Name, (double)i / m_Measures.Count);
 
                     foreach (PSMeasureLabel oLabel in oObjective.PSMeasureLabels)
                     {
@@ -131,9 +131,9 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                         }
                         else
                             if (_lookupManager.Intervals.Where(x => x.IntervalType == oObjective.MeasureType.IntervalLink).ToList().Count > 0)
-                                t += oObjective.MeasureType.KeyField + ">=" + Convert.ToDouble(oLabel.LinkMin) + " AND " + oObjective.MeasureType.KeyField + "<=" + Convert.ToDouble(oLabel.LinkMax);
+                                t += oObjective.MeasureType.KeyField + ">=" + Convert.ToDouble(oLabel.LinkMin).ToString(System.Globalization.CultureInfo.InvariantCulture) + " AND " + oObjective.MeasureType.KeyField + "<=" + Convert.ToDouble(oLabel.LinkMax).ToString(System.Globalization.CultureInfo.InvariantCulture);
                             else
-                                t += oObjective.MeasureType.KeyField + "=" + Convert.ToDouble(oLabel.LinkMin);
+                                t += oObjective.MeasureType.KeyField + "=" + Convert.ToDouble(oLabel.LinkMin).ToString(System.Globalization.CultureInfo.InvariantCulture);
                         t += ") AND (FiscalYear = " + m_nFiscalYear + ")";
 
                         // find all the work items that meet the criteria for the measure
@@ -143,7 +143,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                     i++;
 
                     if (StatusChange != null)
-                        StatusChange("Calculating work item scores for Measure: " + oObjective.Name, (double)(i / m_Measures.Count));
+                        StatusChange("Calculating work item scores for Measure: " + oObjective.Name, (double)i / m_Measures.Count);
                 }
             }
         }
@@ -172,7 +172,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                 i++;
 
                 if (StatusChange != null)
-                    StatusChange("Creating work item score records.", (double)(i / workItems.Count));
+                    StatusChange("Creating work item score records.", (double)i / workItems.Count);
             }
         }
 
@@ -218,6 +218,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                         masterBuilding3s.Where(m => m.FiscalYear == m_nFiscalYear && keyField.GetValue(m) != null && m.SEC_ID.HasValue).ToList().ForEach(mb => cats.Add(new KeyValuePair<Guid, string>((Guid)mb.SEC_ID, keyField.GetValue(mb).ToString())));
                         cats = cats.Distinct().ToHashSet();
 
+                        oOtherwise = null;
                         foreach (PSObjective subObjective in myObjective.SubObjectives)
                         {
                             if (subObjective.Name != "Otherwise")
@@ -238,7 +239,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                     i++;
 
                     if (StatusChange != null)
-                        StatusChange("Calculating scores for splits.", (double)(i / Splits.Count));
+                        StatusChange("Calculating scores for splits.", (double)i / Splits.Count);
                 }
             }
         }

@@ -53,7 +53,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             Assessment assessment)
         {
             var instances = iha.AssessmentInstances.Where(i0 => i0.AssessmentSets.Count == 0 &&
-                                                 i0.Assessment == assessment && i0.Date <= compareDate)
+                                                 i0.Assessment == assessment && (i0.FutureDate ?? i0.Date) <= compareDate)
                 .OrderByDescending(i1 => i1.FutureDate ?? i1.Date).FirstOrDefault();
 
             return instances;
