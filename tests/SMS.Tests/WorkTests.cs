@@ -474,5 +474,125 @@ namespace SMS.Tests
             g.Manager(Today.AddYears(1)).CopyUsersIncompleteWorkItemsFromPreviousYear();
             Assert.Same(b, Assert.Single(b.Projects, p => p.FundingFY == FY + 1).Facility);
         }
+
+        [Fact]
+        public void GenerateWorkItemsReplacesWhereReplacementPaysBetterThanRepair()
+        {
+            var g = new Graph();
+            g.OB.PolicySequence.DefaultCondStandard = Graph.NewStandard("Lower", 58, 3, 60, 1, 50, 50);
+            var b = g.Building("B");
+            var worn = g.Section(b, 1, 2020, 55);              // young and worn: repair returns less than replacing
+            var sampled = g.Section(b, 2, 2020, 60);           // above the standard itself, one sample under it
+            var inspection = sampled.LatestInspectionData(Today);
+            inspection.Samples.Add(new Sample_Data { ID = Guid.NewGuid(), Inspection_Data = inspection, ComponentRating = 40, Quantity = 20,
+                Sample_Location = new Sample_Location { Name = "Room 1" } });
+            var wm = new WorkManager(g.Org, Today, g.Lookup, g.Config, generateSampleWorkItems: true);
+            wm.SetStandards();
+
+            wm.GenerateWorkItems(Today);
+
+            var replace = Assert.Single(ItemsOf(worn));
+            Assert.Equal(g.Replace.ID, replace.ActivityLink);
+            Assert.StartsWith("Replace ", replace.Description);
+            var sampleItem = Assert.Single(ItemsOf(sampled));
+            Assert.Equal(g.Replace.ID, sampleItem.ActivityLink);
+            Assert.Equal(20, sampleItem.Quantity);
+            Assert.StartsWith("Replace Room 1", sampleItem.Description);
+        }
+
+        [Fact]
+        public void GenerateWorkItemsTrustingLastYearsCompletionsSkipsOnlyTheSectionsDoneLastYear()
+        {
+            var g = new Graph();
+            var date = new DateTime(DateTime.Now.Year, 9, 30);     // the fiscal year of the calendar year: the trusted completions apply
+            int fy = DateTime.Now.Year;
+            var b = g.Building("B");
+            var done = g.Section(b, 1, 2006, 60);
+            var open = g.Section(b, 2, 2006, 60);
+            var doneLastYear = g.Item(done, g.Repair, 1000, 0, fy - 1);
+            doneLastYear.SectionLink = done.ID; doneLastYear.Status = (int)RO_Status.StatusType.Budgeted;
+            b.AddProject("Roof project", fy - 1).Status = (int)RO_Status.StatusType.Budgeted;
+            var wm = new WorkManager(g.Org, date, g.Lookup, g.Config, trustPreviousFYCompletedItems: true, previousFY: (fy - 1) + ",");
+            wm.SetStandards();
+
+            wm.GenerateWorkItems(date);
+
+            Assert.Empty(done.ComponentSectionWorkItems.Where(w => w.FundingFY == fy));
+            Assert.Equal(g.Repair.ID, Assert.Single(open.ComponentSectionWorkItems, w => w.FundingFY == fy).ActivityLink);
+        }
+
+        [Fact]
+        public void CompleteWorkItemsCompletesAFacilitysProjectAndReportsItsBuilding()
+        {
+            var g = new Graph();
+            var b = g.Building("B");
+            var project = b.AddProject("Roof project", FY);
+            project.Status = (int)RO_Status.StatusType.Budgeted; project.EstimatedCost = 1000;
+            var wm = g.Manager();
+            var messages = new List<string>();
+            wm.StatusChange += (message, percentage) => messages.Add(message);
+
+            wm.CompleteWorkItems();
+
+            Assert.Equal((int)RO_Status.StatusType.Completed, project.Status);
+            Assert.Contains("Completing the work items for building: " + b.DisplayLabel, messages);
+        }
+
+        [Fact]
+        public void CompleteWorkItemsSplitsAPartlyReplacedSectionIntoANewSection()
+        {
+            var g = new Graph();
+            var b = g.Building("B");
+            var s = g.Section(b, 1, 1990, 45);
+            var replace = g.Item(s, g.Replace, 5000, 0);
+            replace.Quantity = 50; replace.Status = (int)RO_Status.StatusType.Budgeted;
+
+            g.Manager().CompleteWorkItems();
+
+            Assert.Equal((int)RO_Status.StatusType.Completed, replace.Status);
+            Assert.Equal(50, s.Quantity);
+            var added = Assert.Single(s.System_Component.Component_Section, c => c != s);
+            Assert.Equal("S12", added.Name);
+            Assert.Equal(50, added.Quantity);
+            Assert.Equal(2026, added.YearBuilt);
+            Assert.Equal(100, added.ProjectedCI);
+        }
+
+        [Fact]
+        public void WorkItemsSortMustDoFirstThenByScoreThenByCost()
+        {
+            var mustA = new ComponentSectionWorkItem { MustDo = true, Score = 40, ActualCost = 100 };
+            var mustB = new ComponentSectionWorkItem { MustDo = true, Score = 80, ActualCost = 100 };
+            var high = new ComponentSectionWorkItem { Score = 90, ActualCost = 500 };
+            var dear = new ComponentSectionWorkItem { Score = 50, ActualCost = 700 };
+            var cheap = new ComponentSectionWorkItem { Score = 50, ActualCost = 300 };
+            var unpriced1 = new ComponentSectionWorkItem { Score = 10 };
+            var unpriced2 = new ComponentSectionWorkItem { Score = 10 };
+            var unscored = new ComponentSectionWorkItem { ActualCost = 100 };
+            var items = new List<WorkItem> { mustA, cheap, unpriced1, unscored, mustB, dear, high, unpriced2 };
+
+            Assert.Equal(0, mustA.CompareTo(mustA));
+            Assert.Equal(-mustA.CompareTo(mustB), mustB.CompareTo(mustA));
+            Assert.Equal(0, unpriced1.CompareTo(unpriced2));
+            items.Sort();
+
+            Assert.Equal(new WorkItem[] { mustB, mustA, high, dear, cheap }, items.Take(5));
+            Assert.All(items.Skip(5).Take(2), w => Assert.Null(w.ActualCost));   // the two unpriced items, equal
+            Assert.Same(unscored, items.Last());
+        }
+
+        [Fact]
+        public void FundingRestrictionSqlKeepsToTheFiscalYearWithOnlyAggregateCriteria()
+        {
+            var measure = new MeasureType { MT_ID = Guid.NewGuid(), QueryValue = "Facility", KeyField = "FCI", MeasureDataType = new MeasureDataType { DataTypeCode = "N" } };
+            var source = new FundingSource { ID = Guid.NewGuid(), FSName = "Fund", Order = 1 };
+            source.Criteria.Add(new QueryLine { QueryLine_ID = Guid.NewGuid(), QL_Line = 1, MeasureType = measure, Value = "60",
+                QueryLineCondition = new QueryLineCondition { IsPartOf = true, Average = true, Operator = "<" } });
+
+            var sql = source.BuildFundingRestrictionSQL(FY);
+
+            Assert.Equal("SELECT DISTINCT [WorkItem].[WorkItemID] from [WorkItem] inner join [Facility] on [Facility].[Facility_ID] = [WorkItem].[MILink]"
+                + " where ([WorkItem].[FiscalYear]=2027) Group by [WorkItem].[WorkItemID] Having (avg([Facility].[FCI]) < 60) ", sql);
+        }
     }
 }

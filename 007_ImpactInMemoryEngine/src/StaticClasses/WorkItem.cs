@@ -103,14 +103,14 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
 		{
 			WorkItem Cast = (WorkItem)obj;
 
-			if (MustDo == true)
+			if (MustDo == true && Cast.MustDo != true)
 				return Convert.ToDouble(101).CompareTo(Cast.Score) * -1;
-			if (Cast.MustDo == true)
-				return Score.Value.CompareTo(Convert.ToDouble(101)) * -1;
+			if (Cast.MustDo == true && MustDo != true)
+				return Nullable.Compare(Score, Convert.ToDouble(101)) * -1;
 			if (Score == Cast.Score)
-				return ActualCost.Value.CompareTo(Cast.ActualCost) * -1;
+				return Nullable.Compare(ActualCost, Cast.ActualCost) * -1;
 
-			return Score.Value.CompareTo(Cast.Score) * -1;
+			return Nullable.Compare(Score, Cast.Score) * -1;
 		}
 
         /// <summary>

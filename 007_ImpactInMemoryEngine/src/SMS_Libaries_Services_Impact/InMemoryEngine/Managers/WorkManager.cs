@@ -248,7 +248,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             var totalSections = sectionsToUpdate.Count();
             sectionsToUpdate.ForEach(s =>
             {
-                StatusChange?.Invoke("Setting default section standard.", lCount / totalSections);
+                StatusChange?.Invoke("Setting default section standard.", (double)lCount / totalSections);
                 s.Standard = dfltStandard;
                 lCount++;
             });
@@ -264,7 +264,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             {
                 if (oPolSeqPol.Policy.PolicyClass == "Building")
                 {
-                    StatusChange?.Invoke("Assigning standards for policy: " + oPolSeqPol.Policy.PolicyName, (lCount / policyOrders.Count));
+                    StatusChange?.Invoke("Assigning standards for policy: " + oPolSeqPol.Policy.PolicyName, ((double)lCount / policyOrders.Count));
 
 
                     var oPol = oPolSeqPol.Policy;
@@ -315,7 +315,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                             {
                                 StatusChange?.Invoke(
                                     "Setting selected section standards.",
-                                    sCount / totalSectionsToUpdate);
+                                    (double)sCount / totalSectionsToUpdate);
                                 oComponentSect.Standard = standardPolicy.Standard;
                                 sCount++;
                             }
@@ -345,7 +345,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                     long totalCount = facilitiesToUpdate.Count();
                     facilitiesToUpdate.ForEach(f =>
                     {
-                        StatusChange?.Invoke("Setting default building standard.", (lCount / totalCount));
+                        StatusChange?.Invoke("Setting default building standard.", ((double)lCount / totalCount));
                         f.Standard = defStndrd;
                         lCount++;
                     });
@@ -374,7 +374,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                     {
                         if (oPolSeqPol.Policy.PolicyClass == "BuildingFunctionality")
                         {
-                            StatusChange?.Invoke("Assigning standards for policy: " + oPolSeqPol.Policy.PolicyName, (lCount / policyOrders.Count));
+                            StatusChange?.Invoke("Assigning standards for policy: " + oPolSeqPol.Policy.PolicyName, ((double)lCount / policyOrders.Count));
 
                             var oPol = oPolSeqPol.Policy;
 
@@ -416,7 +416,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 
                                     selectedFacilities.ForEach(f =>
                                     {
-                                        StatusChange?.Invoke("Setting selected building standards.", (lCount2 / totalfacilitiesToUpdate));
+                                        StatusChange?.Invoke("Setting selected building standards.", ((double)lCount2 / totalfacilitiesToUpdate));
                                         f.Standard = aStndrdPol.Standard;
                                         lCount2++;
                                     });
@@ -472,7 +472,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 
                     facilitiesToUpdate.ForEach(f =>
                     {
-                        StatusChange?.Invoke("Setting selected building standards.", (lCount2 / totalfacilitiesToUpdate));
+                        StatusChange?.Invoke("Setting selected building standards.", ((double)lCount2 / totalfacilitiesToUpdate));
                         _scenarioFciPolicy.Add(new ScenarioFciPolicy()
                         {
                             ScenarioFciID = Guid.NewGuid(),
@@ -522,7 +522,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             
             if (_configManager.AutoCreateCritical)
             {
-                GenerateCriticalWorkItems(dateToBeCompleted);
+                GenerateCriticalWorkItems(site, dateToBeCompleted);
             }
             
             var componentSections = GetSectionsThatCanGenerateWork(site).Distinct();
@@ -572,7 +572,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                                 var isThereAWorkItemForThisSection = false;
                                 foreach (var workItem in completedWorkItems)
                                 {
-                                    if (((ComponentSectionWorkItem) workItem).SectionLink == oSection.ID)
+                                    if ((workItem as ComponentSectionWorkItem)?.SectionLink == oSection.ID)
                                     {
                                         isThereAWorkItemForThisSection = true;
                                         break;
@@ -655,10 +655,10 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 
         #region Private Methods
 
-        private void GenerateCriticalWorkItems(DateTime dateToBeCompleted)
+        private void GenerateCriticalWorkItems(Site site, DateTime dateToBeCompleted)
         {
             // Calc Sections that can generate work
-            var sectionsWorkMightApplyTo = GetSectionsThatCanGenerateWork(_owner)
+            var sectionsWorkMightApplyTo = GetSectionsThatCanGenerateWork(site)
                 .Distinct()
                 .Where(s => s.LatestInspectionData(_currentDate).IsSectionCritical)
                 .ToList();
@@ -708,6 +708,10 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             if (oActivity.Name == "Demolish")
             {
                 oWorkItem.WorkCode = (int)WorkCodeType.Demolition;
+            }
+            else if (oActivity.ID == _ModernizeActivityId)
+            {
+                oWorkItem.WorkCode = (int)WorkCodeType.Modernization;
             }
             else
             {
@@ -762,7 +766,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                 if (oAnalyzer.ReplaceData.ROI > oAnalyzer.RepairData.ROI)
                 {
                     bRepairResult = false;
-                    bReplaceResult = false;
+                    bReplaceResult = true;
                 }
             }
 
@@ -839,7 +843,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                 if (oAnalyzer.ReplaceData.ROI > oAnalyzer.RepairData.ROI)
                 {
                     bRepairResult = false;
-                    bReplaceResult = false;
+                    bReplaceResult = true;
                 }
             }
 
@@ -1377,7 +1381,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                     }
                 }
                 count++;
-                StatusChange?.Invoke("Setting the funding for work items.", (count / workItems.Count));
+                StatusChange?.Invoke("Setting the funding for work items.", ((double)count / workItems.Count));
             }
         }
 
@@ -1407,7 +1411,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                     }
                 }
                 count++;
-                StatusChange?.Invoke("Subtracting committed funds from funding sources.", (count / workItems.Count));
+                StatusChange?.Invoke("Subtracting committed funds from funding sources.", ((double)count / workItems.Count));
             }
 
         }
@@ -1500,11 +1504,11 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                 count += 1;
                 if(oWI is FacilityWorkItem)
                 {
-                    StatusChange?.Invoke("Completing the work items for building: " + ((FacilityWorkItem)oWI).Facility.DisplayLabel, (count / oTWIHash.Count));
+                    StatusChange?.Invoke("Completing the work items for building: " + ((FacilityWorkItem)oWI).Facility.DisplayLabel, ((double)count / oTWIHash.Count));
                 }
                 else
                 {
-                    StatusChange?.Invoke("Completing the work items for building: " + ((ProjectWorkItem)oWI).OrganizationHeirarchy.DisplayLabel, (count / oTWIHash.Count));
+                    StatusChange?.Invoke("Completing the work items for building: " + (((ProjectWorkItem)oWI).OrganizationHeirarchy?.DisplayLabel ?? ((ProjectWorkItem)oWI).Facility.DisplayLabel), ((double)count / oTWIHash.Count));
                 }
             }
 

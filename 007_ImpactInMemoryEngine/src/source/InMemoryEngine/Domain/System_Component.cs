@@ -69,7 +69,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
 			section.Name = SectionName;
 			section.Quantity = dQty;
 			if (section.System_Component.Building_System.Facility.Site != null &&
-			    section.System_Component.Building_System.Facility.Site.ORG_NAME != "template")
+			    section.System_Component.Building_System.Facility.Site.ORG_NAME == "template")
 			{
 				throw new global::System.Exception();
 			}

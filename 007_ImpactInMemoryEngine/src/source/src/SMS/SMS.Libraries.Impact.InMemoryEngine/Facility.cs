@@ -211,6 +211,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         public FacilityWorkItem AddWorkItem(string sWorkRequestNum, int iFY)
         {
             var workitem = new FacilityWorkItem(this, iFY);
+            workitem.WorkRequestNumber = sWorkRequestNum;
             FacilityWorkItems.Add(workitem);
             return workitem;
         }

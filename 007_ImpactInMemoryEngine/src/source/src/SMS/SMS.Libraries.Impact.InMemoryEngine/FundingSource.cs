@@ -59,7 +59,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
 
             foreach (var QLCrit1 in Criteria)
           {
-                sCriteriaPart = "[" + QLCrit1.MeasureType.QueryValue + "].[" + QLCrit1.MeasureType.KeyField + "]";
+                sCriteriaPart = "[" + QLCrit1.MeasureType.QueryValue.Trim() + "].[" + QLCrit1.MeasureType.KeyField + "]";
 
                 switch (QLCrit1.MeasureType.MeasureDataType.DataTypeCode)
                 {
@@ -118,9 +118,10 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                 sOperator = QLCrit1.Conjunction;
             }
 
+            sSQL = sSQL + " where ([WorkItem].[FiscalYear]=" + iFY + ")";
             if (!String.IsNullOrEmpty(sCriteriaCombo))
             {
-                sSQL = sSQL + " where ([WorkItem].[FiscalYear]=" + iFY + ") and " + sCriteriaCombo;
+                sSQL = sSQL + " and " + sCriteriaCombo;
             }
 
             if (!String.IsNullOrEmpty(sCriteriaPart1))
