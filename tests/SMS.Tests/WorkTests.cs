@@ -304,9 +304,11 @@ namespace SMS.Tests
             byCI.PSMeasureLabels.Add(new PSMeasureLabel { LinkMin = "0", LinkMax = "60", PointValue = 100 });
             byCI.PSMeasureLabels.Add(new PSMeasureLabel { LinkMin = "60", LinkMax = "100", PointValue = 20 });
             byType.PSMeasureLabels.Add(new PSMeasureLabel { LinkMin = "Hospital", PointValue = 100 });
-            main.SubObjectives.Add(byCI); main.SubObjectives.Add(byType);
+            var unweighted = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = "Museums", OType = "M", Weight = null, MeasureType = type, ParentObjective = main };
+            unweighted.PSMeasureLabels.Add(new PSMeasureLabel { LinkMin = "Museum", PointValue = 100 });
+            main.SubObjectives.Add(byCI); main.SubObjectives.Add(byType); main.SubObjectives.Add(unweighted);   // no weight: counts as weight 0
             g.OB.PrioritizationScheme = new PrioritizationScheme { PrefSet_ID = Guid.NewGuid(), Name = "Scheme" };
-            foreach (var o in new[] { main, byCI, byType }) g.OB.PrioritizationScheme.PSObjectives.Add(o);
+            foreach (var o in new[] { main, byCI, byType, unweighted }) g.OB.PrioritizationScheme.PSObjectives.Add(o);
             var hospital = g.Building("H", type: "Hospital");
             var office = g.Building("O");
             var worn = g.Item(g.Section(office, 1, 1990, 50), g.Repair, 1000, 0);
@@ -317,63 +319,12 @@ namespace SMS.Tests
 
             Assert.Equal(0.75 * 100, worn.Score.Value, 6);               // CI 0-60: 100 points x weight 3/4
             Assert.Equal(0.75 * 20 + 0.25 * 100, fair.Score.Value, 6);   // CI 60-100: 20 points, hospital: 100 points x 1/4
-            Assert.Equal(2, worn.WorkItemScores.Count);
+            Assert.Equal(3, worn.WorkItemScores.Count);                  // a record a measure
             Assert.Empty(lastYear.WorkItemScores);
         }
 
         [Fact]
         public void SplitObjectivesScoreEachCategoryByItsOwnMeasures()
-        {
-            var g = new Graph();
-            g.Interval(0, 100, "CI");
-            var main = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = "Main", OType = "O", Weight = 1 };
-            var split = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = "By type", OType = "S", Weight = 1, MeasureType = g.Measure("MBType", "S"), ParentObjective = main };
-            main.SubObjectives.Add(split);
-            var objectives = new List<PSObjective> { main, split };
-            foreach (var (name, points) in new[] { ("Office", 100.0), ("Otherwise", 50.0) })
-            {
-                var category = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = name, OType = "C", CategoryID = name, Weight = 1, ParentObjective = split };
-                var measure = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = name + " CI", OType = "M", Weight = 1,
-                    MeasureType = g.Measure("SEC_PROJECTED_CI", "N", intervalType: "CI"), ParentObjective = category };
-                measure.PSMeasureLabels.Add(new PSMeasureLabel { LinkMin = "0", LinkMax = "100", PointValue = points });
-                split.SubObjectives.Add(category); category.SubObjectives.Add(measure);
-                objectives.AddRange(new[] { category, measure });
-            }
-            g.OB.PrioritizationScheme = new PrioritizationScheme { PrefSet_ID = Guid.NewGuid(), Name = "Split" };
-            objectives.ForEach(o => g.OB.PrioritizationScheme.PSObjectives.Add(o));
-            var office = g.Item(g.Section(g.Building("O"), 1, 2000, 80), g.Repair, 1000, 0);
-            var store = g.Item(g.Section(g.Building("S", type: "Store"), 2, 2000, 80), g.Repair, 1000, 0);
-
-            new PrioritizationSchemeManager(g.Lookup).PrioritizeWorkItems(g.Site, FY, Today);
-
-            Assert.Equal(100, office.Score);   // the Office category's measure only
-            Assert.Equal(50, store.Score);     // a type with no category of its own: the Otherwise measure only
-        }
-
-        [Fact]
-        public void PrioritizeWorkItemsCountsAnObjectiveWithNoWeightAsWeightZero()
-        {
-            var g = new Graph();
-            var ci = g.Measure("SEC_PROJECTED_CI", "N", intervalType: "CI");
-            g.Interval(0, 100, "CI");
-            var type = g.Measure("MBType", "S");
-            var main = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = "Main", OType = "O", Weight = 1 };
-            var byCI = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = "Condition", OType = "M", Weight = 3, MeasureType = ci, ParentObjective = main };
-            var byType = new PSObjective { PSObj_ID = Guid.NewGuid(), Name = "Mission", OType = "M", Weight = null, MeasureType = type, ParentObjective = main };
-            byCI.PSMeasureLabels.Add(new PSMeasureLabel { LinkMin = "60", LinkMax = "100", PointValue = 20 });
-            byType.PSMeasureLabels.Add(new PSMeasureLabel { LinkMin = "Hospital", PointValue = 100 });
-            main.SubObjectives.Add(byCI); main.SubObjectives.Add(byType);
-            g.OB.PrioritizationScheme = new PrioritizationScheme { PrefSet_ID = Guid.NewGuid(), Name = "Scheme" };
-            foreach (var o in new[] { main, byCI, byType }) g.OB.PrioritizationScheme.PSObjectives.Add(o);
-            var fair = g.Item(g.Section(g.Building("H", type: "Hospital"), 1, 2000, 80), g.Repair, 1000, 0);
-
-            new PrioritizationSchemeManager(g.Lookup).PrioritizeWorkItems(g.Site, FY, Today);
-
-            Assert.Equal(20, fair.Score.Value, 6);   // CI 60-100: 20 points x weight 1; the mission measure has no weight
-        }
-
-        [Fact]
-        public void ASplitWithNoOtherwiseKeepsTheEarlierSplitsOtherwiseScores()
         {
             var g = new Graph();
             g.Interval(0, 100, "CI");
@@ -391,7 +342,7 @@ namespace SMS.Tests
                 split.SubObjectives.Add(category); category.SubObjectives.Add(measure);
                 objectives.AddRange(new[] { category, measure });
             }
-            g.OB.PrioritizationScheme = new PrioritizationScheme { PrefSet_ID = Guid.NewGuid(), Name = "Two splits" };
+            g.OB.PrioritizationScheme = new PrioritizationScheme { PrefSet_ID = Guid.NewGuid(), Name = "Splits" };
             objectives.ForEach(o => g.OB.PrioritizationScheme.PSObjectives.Add(o));
             var office = g.Item(g.Section(g.Building("O"), 1, 2000, 80), g.Repair, 1000, 0);
             var store = g.Item(g.Section(g.Building("S", type: "Store"), 2, 2000, 80), g.Repair, 1000, 0);
