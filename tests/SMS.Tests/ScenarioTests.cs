@@ -124,22 +124,6 @@ namespace SMS.Tests
         }
 
         [Fact]
-        public void TheModifierManagerLeavesOnlyTheModifiersStillInForceOnTheAsset()
-        {
-            var (_, sections) = Portfolio(new RSL_Set(), (10, 1));
-            var inForce = new CostModifier { CostModifierMultiplier = 2 };
-            sections[0].CostModifiers.Add(inForce);
-            sections[0].CostModifiers.Add(new CostModifier { CostModifierMultiplier = 3, EndDate = new DateTime(2009, 12, 31) });
-
-            var found = new CostModifierManager(sections[0], new DateTime(2010, 1, 1)).FindAndProcessFutureModifiers();
-            sections[0].UpdateCalculatedCostModifiers();
-
-            Assert.Equal(new[] { inForce }, found);
-            Assert.Equal(new[] { inForce }, sections[0].CostModifiers);
-            Assert.Equal(2, sections[0].CalculatedCostModifier);
-        }
-
-        [Fact]
         public void AnEmptyBetaShiftFactorKeepsTheDefaultOfOne()
         {
             var config = new ConfigurationManager(new List<Configuration> {

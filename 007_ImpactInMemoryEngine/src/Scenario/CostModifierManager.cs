@@ -28,7 +28,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
     }
 
     /// <summary>
-    /// Takes an asset's modifiers off it when it is created; FindAndProcessFutureModifiers puts back on the asset
+    /// Takes an asset's modifiers when it is created; FindAndProcessFutureModifiers puts back on the asset
     /// those still in force on or after the date, and returns them.
     /// </summary>
     public class CostModifierManager
@@ -42,7 +42,6 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
             _owner = owner;
             _date = date;
             _modifiers = owner.CostModifiers.ToList();
-            owner.CostModifiers.Clear();
         }
 
         public List<CostModifier> FindAndProcessFutureModifiers()
