@@ -16,14 +16,14 @@ namespace BredPackage.Extensions
             if (original.Width > original.Height)
             {
                 return new Bitmap(original,
-                    new Size((int)(MaxDimension),
-                    (int)((double)original.Height / (double)original.Width * MaxDimension)));
+                    new Size(MaxDimension,
+                    (int)((double)original.Height / original.Width * MaxDimension)));
             }
             else
             {
                 return new Bitmap(original,
-                    new Size((int)((double)original.Width / (double)original.Height * MaxDimension),
-                    (int)(MaxDimension)));
+                    new Size((int)((double)original.Width / original.Height * MaxDimension),
+                    MaxDimension));
             }
         }
     }
