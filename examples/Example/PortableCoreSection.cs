@@ -15,7 +15,7 @@ namespace SMS.Example
                 Console.WriteLine("[" + caption + "] " + messageBoxText + " (" + button + ")");
                 resultHandler?.Invoke(MessageWindowResult.Ok, state);
             }
-            public void ShowErrorMessageWindow(FunctionResultMessage messageBoxTextmessage) { Console.WriteLine("[Error]"); }
+            public void ShowErrorMessageWindow(FunctionResultMessage message) { Console.WriteLine("[Error]"); }
         }
 
         private class ConsoleCommentsWindow : ICommentsWindow

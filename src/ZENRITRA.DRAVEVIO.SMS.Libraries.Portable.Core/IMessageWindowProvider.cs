@@ -11,7 +11,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Portable.Core
             , Action<MessageWindowResult, object> resultHandler = null
             , object state = null);
 
-        void ShowErrorMessageWindow(FunctionResultMessage messageBoxTextmessage);
+        void ShowErrorMessageWindow(FunctionResultMessage message);
     }
 
     public enum MessageWindowButton

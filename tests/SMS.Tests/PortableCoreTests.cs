@@ -18,7 +18,7 @@ namespace SMS.Tests
                 Shown.Add(caption + ": " + messageBoxText + " [" + button + "]");
                 resultHandler?.Invoke(button == MessageWindowButton.YesNo ? MessageWindowResult.Yes : MessageWindowResult.Ok, state);
             }
-            public void ShowErrorMessageWindow(FunctionResultMessage messageBoxTextmessage) { Shown.Add("error"); }
+            public void ShowErrorMessageWindow(FunctionResultMessage message) { Shown.Add("error"); }
         }
 
         private class HostCommentsWindow : ICommentsWindow
