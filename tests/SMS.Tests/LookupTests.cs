@@ -89,7 +89,7 @@ INSERT INTO RO_SubIssueDisallowed VALUES (10, 1, 2), (11, 3, 1);";
         {
             LookupSystem system = LookupSystem.GetByID(_pm, 1);
             Assert.Equal("Roofing", system.Description);
-            Assert.True(system.ISUUI);
+            Assert.True(system.IsUniformatII);
             Assert.Equal(10.7639, Units_Conversion.GetByID(_pm, Units_Conversion.UnitType.SquareUnits).ConversionFactor);
 
             var branch = new Branch("A");

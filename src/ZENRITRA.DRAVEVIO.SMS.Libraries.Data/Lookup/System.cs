@@ -54,7 +54,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup {
 			get { return Conversions.ToString(this.get_CellValue("UII_Code")); }
 		}
 
-		public bool ISUUI {
+		public bool IsUniformatII {
 			get { return Conversions.ToBoolean(this.get_CellValue("IS_UII")); }
 		}
 
