@@ -58,7 +58,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup
                 return m_CritDistDens;
             }
         }
-        public List<CriteriaLinker> CriteriaLinker1
+        public List<CriteriaLinker> CriteriaLinker
         {
             get
             {

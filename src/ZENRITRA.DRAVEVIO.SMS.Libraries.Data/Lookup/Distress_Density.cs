@@ -97,7 +97,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup
                 return m_Severity;
             }
         }
-        public List<CritDistDens> CritDistDens1
+        public List<CritDistDens> CritDistDens
         {
             get
             {
