@@ -51,10 +51,10 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup
         }
 
 
-        public static List<Distress> GetDistressesByRoofType(IPersistenceManager PM, RoofDistressSet distressSet, RoofType nRoofType)
+        public static List<Distress> GetDistressesByRoofType(IPersistenceManager PM, RoofDistressSet distressSet, RoofType oRoofType)
         {
             return PM.GetAllObjects<Distress>("select [DIST_ID] from [RO_Distress] where [Distress_Set]=" + ((int)distressSet).ToString
-                () + " AND RoofType=" + nRoofType.ID.ToString());
+                () + " AND RoofType=" + oRoofType.ID.ToString());
         }
 
         #endregion

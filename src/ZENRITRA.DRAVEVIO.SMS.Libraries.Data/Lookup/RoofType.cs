@@ -42,9 +42,9 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup
             return PM.GetObject(ref obj);
         }
 
-        public static RoofType GetByID(IPersistenceManager PM, Type eCodeType)
+        public static RoofType GetByID(IPersistenceManager PM, Type eRoofType)
         {
-            var obj = new RoofType(eCodeType);
+            var obj = new RoofType(eRoofType);
             return PM.GetObject(ref obj);
         }
 
