@@ -85,7 +85,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup
                 {
                     m_Criterion = PM.GetObject<Criterion>(CRITERION_SQL + global::System.Convert.ToString(this.ID));
                 }
-                return (Criterion)m_Criterion;
+                return m_Criterion;
             }
         }
         #region Xml-related methods

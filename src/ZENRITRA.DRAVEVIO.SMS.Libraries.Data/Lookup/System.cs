@@ -29,7 +29,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup {
 		#region Static Methods
 		public static System GetByID(IPersistenceManager PM, int nID) {
 			System oSystem = new System(nID);
-			return (System)PM.GetObject<System>(ref oSystem);
+			return PM.GetObject<System>(ref oSystem);
 		}
 		#endregion
 

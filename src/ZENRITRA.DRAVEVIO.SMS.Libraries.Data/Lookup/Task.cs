@@ -18,7 +18,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup {
 		#region Static Methods
 		public static Task GetByID(IPersistenceManager PM, int nID) {
 			Task oTask = new Task(nID);
-			return (Task)PM.GetObject<Task>(ref oTask);
+			return PM.GetObject<Task>(ref oTask);
 		}
 		#endregion
 

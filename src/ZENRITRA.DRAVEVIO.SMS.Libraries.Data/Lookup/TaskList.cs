@@ -28,7 +28,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup {
 		#region Static Methods
 		public static TaskList GetByID(IPersistenceManager PM, int nID) {
 			TaskList oTaskList = new TaskList(nID);
-			return (TaskList)PM.GetObject<TaskList>(ref oTaskList);
+			return PM.GetObject<TaskList>(ref oTaskList);
 		}
 		#endregion
 

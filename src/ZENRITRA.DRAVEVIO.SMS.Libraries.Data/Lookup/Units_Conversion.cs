@@ -46,12 +46,12 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup {
 		#region Static Methods
 		public static Units_Conversion GetByID(IPersistenceManager PM, int nID) {
 			Units_Conversion oUnits = new Units_Conversion(nID);
-			return (Units_Conversion)PM.GetObject<Units_Conversion>(ref oUnits);
+			return PM.GetObject<Units_Conversion>(ref oUnits);
 		}
 
 		public static Units_Conversion GetByID(IPersistenceManager PM, UnitType utUnitType) {
 			Units_Conversion oUnits = new Units_Conversion(utUnitType);
-			return (Units_Conversion)PM.GetObject<Units_Conversion>(ref oUnits);
+			return PM.GetObject<Units_Conversion>(ref oUnits);
 		}
 		#endregion
 

@@ -19,7 +19,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup {
 		#region Static Methods
 		public static UseType GetByID(IPersistenceManager PM, int nID) {
 			UseType oUseType = new UseType(nID);
-			return (UseType)PM.GetObject<UseType>(ref oUseType);
+			return PM.GetObject<UseType>(ref oUseType);
 		}
 		#endregion
 

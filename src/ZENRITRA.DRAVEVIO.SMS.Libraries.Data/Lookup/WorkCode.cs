@@ -27,12 +27,12 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup {
 		#region Static Methods
 		public static WorkCode GetByID(IPersistenceManager PM, int nID) {
 			WorkCode oWorkCode = new WorkCode(nID);
-			return (WorkCode)PM.GetObject<WorkCode>(ref oWorkCode);
+			return PM.GetObject<WorkCode>(ref oWorkCode);
 		}
 
 		public static WorkCode GetByID(IPersistenceManager PM, WorkCodeType eWCType) {
 			WorkCode oWorkCode = new WorkCode(eWCType);
-			return (WorkCode)PM.GetObject<WorkCode>(ref oWorkCode);
+			return PM.GetObject<WorkCode>(ref oWorkCode);
 		}
 		#endregion
 
