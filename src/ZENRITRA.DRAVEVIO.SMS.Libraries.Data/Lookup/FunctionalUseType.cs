@@ -35,9 +35,8 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup
 
 		public static FunctionalUseType GetByID(IPersistenceManager PM, int nID)
 		{
-			IPersistenceManager PM2 = PM;
 			FunctionalUseType obj = new FunctionalUseType(nID);
-			return PM2.GetObject<FunctionalUseType>(ref obj);
+			return PM.GetObject<FunctionalUseType>(ref obj);
 		}
 
 		public int ID

@@ -16,9 +16,8 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup
 
 		public static Location GetByID(IPersistenceManager PM, int nID)
 		{
-			IPersistenceManager PM2 = PM;
 			Location obj = new Location(nID);
-			return PM2.GetObject<Location>(ref obj);
+			return PM.GetObject<Location>(ref obj);
 		}
 
 		protected override string IdColumnName
