@@ -1,5 +1,5 @@
--- Lookup tables read by ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup (005): only the tables and columns the
--- lookups' jobs use. Plain SQL that SQL Server and its SQLite stand-in both run; one statement per ';'.
+-- Lookup tables read by ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup: only the tables and columns the
+-- lookups use. Plain SQL that SQL Server and its SQLite stand-in both run; one statement per ';'.
 
 -- Asset catalogue: system > component > CMC (component / material category / component type)
 CREATE TABLE [RO_System] ([SYS_ID] smallint NOT NULL PRIMARY KEY, [SYS_DESC] nvarchar(50) NULL, [UII_Code] nvarchar(10) NULL, [IS_UII] bit NULL);
