@@ -107,7 +107,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Data.Lookup {
 
 		#region SystemCMC
 		public global::System.Collections.ArrayList SystemCMCs(bool bUsingUniformat) {
-			DataTable dtRecords = null; ;
+			DataTable dtRecords = null;
 			string strQuery = "SELECT [RO_CMC].[CMC_ID] FROM [RO_Component] ";
 			if (bUsingUniformat) {
 				strQuery += "INNER JOIN [RO_CMC] ON [RO_Component].[COMP_ID] = [RO_CMC].[CMC_COMP_UII_LINK] ";
