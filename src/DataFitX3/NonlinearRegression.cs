@@ -103,14 +103,14 @@ namespace DataFitX3
 
 			// observations: X[i, k], Y[i], weights from the "sd" series
 			int n = 0;
-			double[] Y = ReadSeries(ObservedData, "y", ref n, "Missing dependent data series Y", 26);
+			double[] Y = ReadSeries(ObservedData, "y", ref n, modCommon.DFX_ERR_Y_SERIES_MISSING_DESC, modCommon.DFX_ERR_Y_SERIES_MISSING);
 			double[,] X = new double[n + 1, numX + 1];
 			for (int k = 1; k <= numX; k++)
 			{
 				int nx = 0;
 				double[] column = numX == 1 && Strings.LCase(mIndependent[1].Name) == "x"
-					? ReadSeries(ObservedData, "x", ref nx, "Missing independent data series X", 24)
-					: ReadSeries(ObservedData, "x" + Conversions.ToString(k), ref nx, "Missing independent data series", 25);
+					? ReadSeries(ObservedData, "x", ref nx, modCommon.DFX_ERR_X_SERIES_MISSING_DESC, modCommon.DFX_ERR_X_SERIES_MISSING)
+					: ReadSeries(ObservedData, "x" + Conversions.ToString(k), ref nx, modCommon.DFX_ERR_XN_SERIES_MISSING_DESC, modCommon.DFX_ERR_XN_SERIES_MISSING);
 				CheckCount(nx, n);
 				for (int i = 1; i <= n; i++)
 					X[i, k] = column[i];
