@@ -73,7 +73,7 @@ namespace DataFitX3
 			switch (level)
 			{
 				case 6:
-					if (Operators.CompareString(Strings.LCase(mintEToken), "not", false) == 0)
+					if (Operators.CompareString(Strings.LCase(mstrEToken), "not", false) == 0)
 					{
 						getvars_nxt();
 						depth = Conversions.ToDouble(getvars_prs(ref level, ref EqList));
@@ -82,9 +82,9 @@ namespace DataFitX3
 					}
 					return getvars_prs(ref next, ref EqList);
 				case 12:
-					if (Operators.CompareString(mintEToken, "-", false) == 0 | Operators.CompareString(mintEToken, "+", false) == 0)
+					if (Operators.CompareString(mstrEToken, "-", false) == 0 | Operators.CompareString(mstrEToken, "+", false) == 0)
 					{
-						var negate = Operators.CompareString(mintEToken, "-", false) == 0;
+						var negate = Operators.CompareString(mstrEToken, "-", false) == 0;
 						getvars_nxt();
 						depth = Conversions.ToDouble(getvars_prs(ref level, ref EqList));
 						if (negate)
@@ -96,10 +96,10 @@ namespace DataFitX3
 					return getvars_prs(ref next, ref EqList);
 				case 13:
 					depth = Conversions.ToDouble(getvars_prs(ref next, ref EqList));
-					while (mintEError == 0 & Operators.CompareString(mintEToken, "^", false) == 0)
+					while (mintEError == 0 & Operators.CompareString(mstrEToken, "^", false) == 0)
 					{
 						getvars_nxt();
-						var negate = Operators.CompareString(mintEToken, "-", false) == 0;
+						var negate = Operators.CompareString(mstrEToken, "-", false) == 0;
 						if (negate)
 						{
 							getvars_nxt();
@@ -117,14 +117,14 @@ namespace DataFitX3
 					return getvars_operand(ref EqList);
 				default:
 					depth = Conversions.ToDouble(getvars_prs(ref next, ref EqList));
-					op = BinaryOperation(level, Strings.LCase(mintEToken));
+					op = BinaryOperation(level, Strings.LCase(mstrEToken));
 					while (mintEError == 0 & op != 0)
 					{
 						getvars_nxt();
 						depth2 = Conversions.ToDouble(getvars_prs(ref next, ref EqList));
 						AddPostItem(ptBinary, op, "", 0);
 						depth = Math.Max(depth, depth2 + 1);
-						op = BinaryOperation(level, Strings.LCase(mintEToken));
+						op = BinaryOperation(level, Strings.LCase(mstrEToken));
 					}
 					return depth;
 			}
@@ -160,11 +160,11 @@ namespace DataFitX3
 
 		private double getvars_operand(ref string EqList)
 		{
-			string spelling = mintESpelling;
+			string spelling = mstrESpelling;
 			string strValue = "";
 			short top = 1;
 			double depth;
-			if (Operators.CompareString(mintEToken, "num", false) == 0)
+			if (Operators.CompareString(mstrEToken, "num", false) == 0)
 			{
 				getvars_nxt();
 				double number;
@@ -175,7 +175,7 @@ namespace DataFitX3
 				AddPostItem(ptOperand, 0, spelling, number);
 				return 1;
 			}
-			if (Operators.CompareString(mintEToken, "(", false) == 0)
+			if (Operators.CompareString(mstrEToken, "(", false) == 0)
 			{
 				getvars_nxt();
 				depth = Conversions.ToDouble(getvars_prs(ref top, ref EqList));
@@ -183,7 +183,7 @@ namespace DataFitX3
 				getvars_match(ref close);
 				return depth;
 			}
-			if (Operators.CompareString(mintEToken, "id", false) != 0)
+			if (Operators.CompareString(mstrEToken, "id", false) != 0)
 			{
 				mintEError = -1;
 				return 1;
@@ -272,17 +272,17 @@ namespace DataFitX3
 			}
 
 			// parse the sub-definition in place; its value stays on the stack and is kept for later fetches
-			var input = mintEInput;
-			var token = mintEToken;
-			var spelling = mintESpelling;
+			var input = mstrEInput;
+			var token = mstrEToken;
+			var spelling = mstrESpelling;
 			var error = mintEError;
 			double depth = 0;
 			mblnLockFunction[k] = true;
 			var ok = getvars_eval(mstrFunctionlist[k], ref depth, ref EqList);
 			mblnLockFunction[k] = false;
-			mintEInput = input;
-			mintEToken = token;
-			mintESpelling = spelling;
+			mstrEInput = input;
+			mstrEToken = token;
+			mstrESpelling = spelling;
 			mintEError = (short)(ok == 0 ? -1 : error);
 			AddPostItem(ptFunctionVarUpdate, k, name, 0);
 			if (mintIfBranchDepth == 0)

@@ -35,9 +35,9 @@ namespace DataFitX3
 		private string NL;
 		private short mintENumericError;
 		private short mintEError;
-		private string mintEInput;
-		private string mintEToken;
-		private string mintESpelling;
+		private string mstrEInput;
+		private string mstrEToken;
+		private string mstrESpelling;
 		private const double PI = 3.14159265358979;
 
 		private const short ptOperand = 2;
@@ -52,11 +52,11 @@ namespace DataFitX3
 		{
 			mintENumericError = 0;
 			mintEError = 0;
-			mintEInput = s;
+			mstrEInput = s;
 			getvars_nxt();
 			short level = 1;
 			Value = Conversions.ToDouble(getvars_prs(ref level, ref EqList));
-			if ((~mintEError & (short)(-(Operators.CompareString(mintEToken, "", false) != 0 ? 1 : 0))) != 0)
+			if ((~mintEError & (short)(-(Operators.CompareString(mstrEToken, "", false) != 0 ? 1 : 0))) != 0)
 			{
 				mintEError = -1;
 			}
@@ -65,7 +65,7 @@ namespace DataFitX3
 
 		private void getvars_match(ref string token)
 		{
-			if ((~mintEError & (short)(-(Operators.CompareString(mintEToken, token, false) != 0 ? 1 : 0))) != 0)
+			if ((~mintEError & (short)(-(Operators.CompareString(mstrEToken, token, false) != 0 ? 1 : 0))) != 0)
 			{
 				mintEError = -1;
 			}
@@ -74,25 +74,25 @@ namespace DataFitX3
 
 		private void getvars_nxt()
 		{
-			mintEToken = "";
-			mintESpelling = "";
+			mstrEToken = "";
+			mstrESpelling = "";
 			string text;
 			do
 			{
-				text = Strings.Left(mintEInput, 1);
-				mintEInput = Strings.Mid(mintEInput, 2);
+				text = Strings.Left(mstrEInput, 1);
+				mstrEInput = Strings.Mid(mstrEInput, 2);
 			}
 			while (Operators.CompareString(text, " ", false) == 0 | Operators.CompareString(text, "\t", false) == 0 | Operators.CompareString(text, "\r", false) == 0 | Operators.CompareString(text, "\n", false) == 0);
 
 			var token = Strings.LCase(text);
 			if (Operators.CompareString(token, "0", false) >= 0 && Operators.CompareString(token, "9", false) <= 0 || Operators.CompareString(token, modCommon.gstrDecimalSep, false) == 0)
 			{
-				mintEToken = "num";
+				mstrEToken = "num";
 				do
 				{
-					mintESpelling += text;
-					text = Strings.Left(mintEInput, 1);
-					mintEInput = Strings.Mid(mintEInput, 2);
+					mstrESpelling += text;
+					text = Strings.Left(mstrEInput, 1);
+					mstrEInput = Strings.Mid(mstrEInput, 2);
 					if (Operators.CompareString(text, "e", false) == 0 | Operators.CompareString(text, "E", false) == 0)
 					{
 						break;
@@ -103,30 +103,30 @@ namespace DataFitX3
 				{
 					do
 					{
-						mintESpelling += text;
-						text = Strings.Left(mintEInput, 1);
-						mintEInput = Strings.Mid(mintEInput, 2);
+						mstrESpelling += text;
+						text = Strings.Left(mstrEInput, 1);
+						mstrEInput = Strings.Mid(mstrEInput, 2);
 					}
-					while (Operators.CompareString(text, "0", false) >= 0 & Operators.CompareString(text, "9", false) <= 0 | (Operators.CompareString(text, "-", false) == 0 | Operators.CompareString(text, "+", false) == 0) & Operators.CompareString(Strings.LCase(Strings.Right(mintESpelling, 1)), "e", false) == 0);
+					while (Operators.CompareString(text, "0", false) >= 0 & Operators.CompareString(text, "9", false) <= 0 | (Operators.CompareString(text, "-", false) == 0 | Operators.CompareString(text, "+", false) == 0) & Operators.CompareString(Strings.LCase(Strings.Right(mstrESpelling, 1)), "e", false) == 0);
 				}
-				mintEInput = text + mintEInput;
+				mstrEInput = text + mstrEInput;
 			}
 			else if (Operators.CompareString(token, "a", false) >= 0 && Operators.CompareString(token, "z", false) <= 0 || Operators.CompareString(token, "A", false) >= 0 && Operators.CompareString(token, "Z", false) <= 0 || Operators.CompareString(token, "_", false) == 0)
 			{
-				mintEToken = "id";
+				mstrEToken = "id";
 				bool condition;
 				do
 				{
-					mintESpelling += text;
-					text = Strings.LCase(Strings.Left(mintEInput, 1));
-					mintEInput = Strings.Mid(mintEInput, 2);
+					mstrESpelling += text;
+					text = Strings.LCase(Strings.Left(mstrEInput, 1));
+					mstrEInput = Strings.Mid(mstrEInput, 2);
 					condition = Operators.CompareString(text, "a", false) >= 0 & Operators.CompareString(text, "z", false) <= 0 | Operators.CompareString(text, "A", false) >= 0 & Operators.CompareString(text, "Z", false) <= 0;
 					condition = condition | Operators.CompareString(text, "_", false) == 0 | Operators.CompareString(text, "0", false) >= 0 & Operators.CompareString(text, "9", false) <= 0;
 				}
 				while (condition);
-				mintEInput = text + mintEInput;
+				mstrEInput = text + mstrEInput;
 				var index = -1;
-				var spelling = Strings.LCase(mintESpelling);
+				var spelling = Strings.LCase(mstrESpelling);
 				if (Operators.CompareString(spelling, modCommon.gstrListSep, false) != 0)
 				{
 					switch (spelling)
@@ -147,26 +147,26 @@ namespace DataFitX3
 
 				if (index != 0)
 				{
-					mintEToken = mintESpelling;
+					mstrEToken = mstrESpelling;
 				}
 			}
 			else if (Operators.CompareString(token, "<", false) == 0 || Operators.CompareString(token, ">", false) == 0)
 			{
-				mintEToken = text;
-				text = Strings.Left(mintEInput, 1);
+				mstrEToken = text;
+				text = Strings.Left(mstrEInput, 1);
 				if (Operators.CompareString(text, "=", false) == 0 | Operators.CompareString(text, ">", false) == 0)
 				{
-					mintEToken += text;
-					mintEInput = Strings.Mid(mintEInput, 2);
+					mstrEToken += text;
+					mstrEInput = Strings.Mid(mstrEInput, 2);
 				}
 			}
 			else
 			{
-				mintEToken = text;
+				mstrEToken = text;
 			}
-			if (Operators.CompareString(mintESpelling, "", false) == 0)
+			if (Operators.CompareString(mstrESpelling, "", false) == 0)
 			{
-				mintESpelling = mintEToken;
+				mstrESpelling = mstrEToken;
 			}
 		}
 
