@@ -1077,7 +1077,7 @@ namespace DataFitX3
 			double z;
 			double sqx;
 			double third = 1.0d / 3.0d;
-			double pix2 = 2.0d * third;
+			double twoThirds = 2.0d * third;
 			double invRt3 = 0.57735027d;
 			double pi = PI;
 			double i3 = default, k3 = default, i2 = default, k2 = default;
@@ -1086,14 +1086,14 @@ namespace DataFitX3
 
 			absX = Math.Abs(X);
 			sqx = Math.Sqrt(absX);
-			z = pix2 * absX * sqx;
+			z = twoThirds * absX * sqx;
 
 			if (X > 0d)
 			{
 				bessik(ref z, ref third, ref i3, ref k3, ref dum1, ref dum2);
 				ai = sqx * invRt3 * k3 / pi;
 				bi = sqx * (k3 / pi + 2.0d * invRt3 * i3);
-				bessik(ref z, ref pix2, ref i2, ref k2, ref dum3, ref dum4);
+				bessik(ref z, ref twoThirds, ref i2, ref k2, ref dum3, ref dum4);
 				aip = -X * invRt3 * k2 / pi;
 				bip = X * (k2 / pi + 2.0d * invRt3 * i2);
 			}
@@ -1102,7 +1102,7 @@ namespace DataFitX3
 				bessjy(ref z, ref third, ref dum5, ref dum6, ref dum1, ref dum2);
 				ai = 0.5d * sqx * (dum5 - invRt3 * dum6);
 				bi = -0.5d * sqx * (dum6 + invRt3 * dum5);
-				bessjy(ref z, ref pix2, ref dum5, ref dum6, ref dum3, ref dum4);
+				bessjy(ref z, ref twoThirds, ref dum5, ref dum6, ref dum3, ref dum4);
 				aip = 0.5d * absX * (invRt3 * dum6 + dum5);
 				bip = 0.5d * absX * (invRt3 * dum5 - dum6);
 			}
