@@ -293,7 +293,7 @@ namespace DataFitX3
 			bool blnValidData = false;
 			string strQuote = "";
 			System.DateTime strDate = default(System.DateTime);
-			int intCols = 0;
+			int intErrNumber = 0;
 			
 			try {
 				intFileID = Microsoft.VisualBasic.FileSystem.FreeFile();
@@ -505,9 +505,9 @@ namespace DataFitX3
 				Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(e);
 				Microsoft.VisualBasic.FileSystem.FileClose(intFileID);
 
-				intCols = Information.Err().Number;
+				intErrNumber = Information.Err().Number;
 
-				if (intCols == 13) {
+				if (intErrNumber == 13) {
 					Information.Err().Raise(-2147220957, "DataFitX", "Type mismatch", modCommon.DFX_ERR_HELP_FILE, 10035);
 				} else {
 					Information.Err().Raise(-2147220981, "DataFitX", "Error reading from file", modCommon.DFX_ERR_HELP_FILE, 10011);
@@ -533,7 +533,7 @@ namespace DataFitX3
 			int intHeadings = 0;
 			string strQuote = "";
 			System.DateTime strDate = default(System.DateTime);
-			int intCols = 0;
+			int intErrNumber = 0;
 
 			try {
 				strQuote = "\"";
@@ -762,9 +762,9 @@ namespace DataFitX3
 				Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(e);
 				Microsoft.VisualBasic.FileSystem.FileClose(intFileID);
 
-				intCols = Information.Err().Number;
+				intErrNumber = Information.Err().Number;
 
-				if (intCols == 13) {
+				if (intErrNumber == 13) {
 					Information.Err().Raise(-2147220957, "DataFitX", "Type mismatch", modCommon.DFX_ERR_HELP_FILE, 10035);
 				} else {
 					Information.Err().Raise(-2147220981, "DataFitX", "Error reading from file", modCommon.DFX_ERR_HELP_FILE, 10011);
