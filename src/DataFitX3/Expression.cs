@@ -544,7 +544,7 @@ namespace DataFitX3
 			
 			try
 			{
-				double dblRadian;
+				double dblReciprocal;
 				double arg1;
 				double arg2;
 				double arg3;
@@ -717,15 +717,15 @@ namespace DataFitX3
 									mdblPostStack[stackLoc] = 1 / Math.Tan(mdblPostStack[stackLoc]);
 									break;
 								case 21:
-									dblRadian = 1 / mdblPostStack[stackLoc];
-									arg1 = Math.Sqrt(1 - dblRadian * dblRadian);
-									arg2 = -dblRadian;
+									dblReciprocal = 1 / mdblPostStack[stackLoc];
+									arg1 = Math.Sqrt(1 - dblReciprocal * dblReciprocal);
+									arg2 = -dblReciprocal;
 									mdblPostStack[stackLoc] = modCommon.atan2(ref arg1, ref arg2) + 2 * Math.Atan(1);
 									break;
 								case 22:
-									dblRadian = 1 / mdblPostStack[stackLoc];
-									arg1 = Math.Sqrt(1 - dblRadian * dblRadian);
-									mdblPostStack[stackLoc] = modCommon.atan2(ref arg1, ref dblRadian);
+									dblReciprocal = 1 / mdblPostStack[stackLoc];
+									arg1 = Math.Sqrt(1 - dblReciprocal * dblReciprocal);
+									mdblPostStack[stackLoc] = modCommon.atan2(ref arg1, ref dblReciprocal);
 									break;
 								case 23:
 									mdblPostStack[stackLoc] = 1.570796327 - Math.Atan(mdblPostStack[stackLoc]);
