@@ -1853,11 +1853,11 @@ namespace DataFitX3
 			double bi;
 			double bip;
 			double bim;
-			double ersatzMax;
-			double ersatzMin;
+			double bigNo;
+			double bigNi;
 			short iacc = 40;
-			ersatzMax = 1E+10;
-			ersatzMin = 1E-10;
+			bigNo = 1E+10;
+			bigNi = 1E-10;
 
 
 			if (n < 2.0d)
@@ -1884,11 +1884,11 @@ namespace DataFitX3
 					bim = bip + k * tox * bi;
 					bip = bi;
 					bi = bim;
-					if (Math.Abs(bi) > ersatzMax)
+					if (Math.Abs(bi) > bigNo)
 					{
-						returnValue = Operators.MultiplyObject(returnValue, ersatzMin);
-						bi = bi * ersatzMin;
-						bip = bip * ersatzMin;
+						returnValue = Operators.MultiplyObject(returnValue, bigNi);
+						bi = bi * bigNi;
+						bip = bip * bigNi;
 					}
 					if (k == n)
 					{
@@ -2351,14 +2351,14 @@ namespace DataFitX3
 			double bjm;
 			double bjp;
 			double sum;
-			double ersatzMax;
-			double ersatzMin;
+			double bigNo;
+			double bigNi;
 			short j;
 			short m;
 			short jsum;
 			short iacc = 40;
-			ersatzMax = 1E+10;
-			ersatzMin = 1E-10;
+			bigNo = 1E+10;
+			bigNi = 1E-10;
 
 
 			if (n < 2)
@@ -2403,12 +2403,12 @@ namespace DataFitX3
 						bjm = j * tox * bj - bjp;
 						bjp = bj;
 						bj = bjm;
-						if (Math.Abs(bj) > ersatzMax)
+						if (Math.Abs(bj) > bigNo)
 						{
-							bj = bj * ersatzMin;
-							bjp = bjp * ersatzMin;
-							returnValue = returnValue * ersatzMin;
-							sum = sum * ersatzMin;
+							bj = bj * bigNi;
+							bjp = bjp * bigNi;
+							returnValue = returnValue * bigNi;
+							sum = sum * bigNi;
 						}
 						if (jsum != 0)
 						{
