@@ -1262,9 +1262,9 @@ namespace DataFitX3
 			int[] Stack;
 
 			int m = 7;
-			int Set = 50;
+			int StackSize = 50;
 
-			Stack = new int[Set + 1];
+			Stack = new int[StackSize + 1];
 
 			if (Direction == SortTypeEnum.dfxSortAscending)
 			{ // Put in ascending order.
@@ -1365,10 +1365,10 @@ namespace DataFitX3
 						Lb += 2;
 
 						// grow stack array if needed
-						if (Lb > Set)
+						if (Lb > StackSize)
 						{
-							Set = 2 * Set;
-							Stack = (int[])Utils.CopyArray(Stack, new int[Set + 1]);
+							StackSize = 2 * StackSize;
+							Stack = (int[])Utils.CopyArray(Stack, new int[StackSize + 1]);
 						}
 
 						if ((N - I + 1) >= (P - 1))
@@ -1487,10 +1487,10 @@ namespace DataFitX3
 						Lb += 2;
 
 						// grow stack array if needed
-						if (Lb > Set)
+						if (Lb > StackSize)
 						{
-							Set = 2 * Set;
-							Stack = (int[])Utils.CopyArray(Stack, new int[Set + 1]);
+							StackSize = 2 * StackSize;
+							Stack = (int[])Utils.CopyArray(Stack, new int[StackSize + 1]);
 						}
 
 						if ((N - I + 1) >= (P - 1))
@@ -1526,9 +1526,9 @@ namespace DataFitX3
 			int[] Stack;
 
 			int m = 7;
-			int Set = 50;
+			int StackSize = 50;
 
-			Stack = new int[Set + 1];
+			Stack = new int[StackSize + 1];
 
 			if (Direction == SortTypeEnum.dfxSortAscending)
 			{ // Ascending order
@@ -1649,10 +1649,10 @@ namespace DataFitX3
 						// push larger subarray on stack and process smaller one
 						Lb += 2;
 						// grow stack array if needed
-						if (Lb > Set)
+						if (Lb > StackSize)
 						{
-							Set = 2 * Set;
-							Stack = (int[])Utils.CopyArray(Stack, new int[Set + 1]);
+							StackSize = 2 * StackSize;
+							Stack = (int[])Utils.CopyArray(Stack, new int[StackSize + 1]);
 						}
 
 						if ((N - I + 1) >= (P - 1))
@@ -1789,10 +1789,10 @@ namespace DataFitX3
 						// push larger subarray on stack and process smaller one
 						Lb += 2;
 						// grow stack array if needed
-						if (Lb > Set)
+						if (Lb > StackSize)
 						{
-							Set = 2 * Set;
-							Stack = (int[])Utils.CopyArray(Stack, new int[Set + 1]);
+							StackSize = 2 * StackSize;
+							Stack = (int[])Utils.CopyArray(Stack, new int[StackSize + 1]);
 						}
 
 						if ((N - I + 1) >= (P - 1))
