@@ -548,8 +548,8 @@ namespace DataFitX3
 				double arg1;
 				double arg2;
 				double arg3;
-				object iKey;
-				object iKey2;
+				object objArg1;
+				object objArg2;
 				short order;
 				double result1 = 0;
 				double result2 = 0;
@@ -839,12 +839,12 @@ namespace DataFitX3
 									mdblPostStack[stackLoc] = modCommon.erfc(ref mdblPostStack[stackLoc]);
 									break;
 								case 40:
-									iKey = checked((short)Math.Round(mdblPostStack[stackLoc]));
-									mdblPostStack[stackLoc] = modCommon.fact(ref iKey);
+									objArg1 = checked((short)Math.Round(mdblPostStack[stackLoc]));
+									mdblPostStack[stackLoc] = modCommon.fact(ref objArg1);
 									break;
 								case 41:
-									iKey = checked((short)Math.Round(mdblPostStack[stackLoc]));
-									mdblPostStack[stackLoc] = modCommon.factln(ref iKey);
+									objArg1 = checked((short)Math.Round(mdblPostStack[stackLoc]));
+									mdblPostStack[stackLoc] = modCommon.factln(ref objArg1);
 									break;
 								case 42:
 									mdblPostStack[stackLoc] = Math.Exp(modCommon.gammln(ref mdblPostStack[stackLoc]));
@@ -853,8 +853,8 @@ namespace DataFitX3
 									mdblPostStack[stackLoc] = modCommon.gammln(ref mdblPostStack[stackLoc]);
 									break;
 								case 44:
-									iKey = checked((short) Math.Round(mdblPostStack[stackLoc]));
-									mdblPostStack[stackLoc] = modCommon.psi(ref iKey);
+									objArg1 = checked((short) Math.Round(mdblPostStack[stackLoc]));
+									mdblPostStack[stackLoc] = modCommon.psi(ref objArg1);
 									break;
 								case 45:
 									if (mdblPostStack[stackLoc] == -1)
@@ -1045,11 +1045,11 @@ namespace DataFitX3
 									break;
 								case 73:
 									stackLoc = (short)(stackLoc - 1);
-									iKey = mdblPostStack[stackLoc];
-									iKey2 = mdblPostStack[stackLoc + 1];
-									var magnitude = modCommon.Mag(ref iKey, ref iKey2);
-									mdblPostStack[stackLoc + 1] = Conversions.ToDouble(iKey2);
-									mdblPostStack[stackLoc] = Conversions.ToDouble(iKey);
+									objArg1 = mdblPostStack[stackLoc];
+									objArg2 = mdblPostStack[stackLoc + 1];
+									var magnitude = modCommon.Mag(ref objArg1, ref objArg2);
+									mdblPostStack[stackLoc + 1] = Conversions.ToDouble(objArg2);
+									mdblPostStack[stackLoc] = Conversions.ToDouble(objArg1);
 									mdblPostStack[stackLoc] = magnitude;
 									break;
 								case 74:
