@@ -989,8 +989,8 @@ namespace DataFitX3
 				}
 				FileSystem.WriteLine(fnum, new object[]{"E_FORMAT"});
 				FileSystem.WriteLine(fnum, new object[]{"B_NOTES"});
-				var PerformFitMarker = "Solved with DataFitX version " + Conversions.ToString(DataFitX3.My.MyProject.Application.Info.Version.Major) + "." + Conversions.ToString(DataFitX3.My.MyProject.Application.Info.Version.Minor) + "." + Conversions.ToString(DataFitX3.My.MyProject.Application.Info.Version.Revision);
-				FileSystem.WriteLine(fnum, new object[]{PerformFitMarker});
+				var Notes = "Solved with DataFitX version " + Conversions.ToString(DataFitX3.My.MyProject.Application.Info.Version.Major) + "." + Conversions.ToString(DataFitX3.My.MyProject.Application.Info.Version.Minor) + "." + Conversions.ToString(DataFitX3.My.MyProject.Application.Info.Version.Revision);
+				FileSystem.WriteLine(fnum, new object[]{Notes});
 				FileSystem.WriteLine(fnum, new object[]{"E_NOTES"});
 				FileSystem.WriteLine(fnum, new object[]{"B_DATA"});
 				FileSystem.WriteLine(fnum, new object[]{"B_INPUT"});
