@@ -165,16 +165,14 @@ namespace DataFitX3
 		{
 			get
 			{
-				bool result = mblnIsSolved;
-				return result;
+				return mblnIsSolved;
 			}
 		}
 		public string Tag
 		{
 			get
 			{
-				string result = mstrTag;
-				return result;
+				return mstrTag;
 			}
 			set
 			{

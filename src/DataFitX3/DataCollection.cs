@@ -56,10 +56,7 @@ namespace DataFitX3
 
 		public System.Collections.IEnumerator GetEnumerator()
 		{
-			System.Collections.IEnumerator functionReturnValue = default(System.Collections.IEnumerator);
-			functionReturnValue = this.mColDataSeries.GetEnumerator();
-			
-			return functionReturnValue;
+			return this.mColDataSeries.GetEnumerator();
 		}
 
 		public int NumObservationsMax {
@@ -135,11 +132,7 @@ namespace DataFitX3
 		public bool IsReadOnly {
 			get {
 				
-				bool blnIsReadOnly = false;
-				
-				blnIsReadOnly = this.mblnIsReadOnly;
-				
-				return blnIsReadOnly;
+				return this.mblnIsReadOnly;
 			}
 		}
 

@@ -37,9 +37,7 @@ namespace DataFitX3
         {
             get
             {
-                string Tag = default;
-                Tag = mstrTag;
-                return Tag;
+                return mstrTag;
             }
 
             set
@@ -52,9 +50,7 @@ namespace DataFitX3
         {
             get
             {
-                string Name = default;
-                Name = mstrName;
-                return Name;
+                return mstrName;
             }
         }
 
@@ -67,9 +63,7 @@ namespace DataFitX3
         {
             get
             {
-                int NumObservations = default;
-                NumObservations = mlngNumObservations;
-                return NumObservations;
+                return mlngNumObservations;
             }
         }
 
@@ -77,9 +71,7 @@ namespace DataFitX3
         {
             get
             {
-                string RegressionKey = default;
-                RegressionKey = mstrRegressionKey;
-                return RegressionKey;
+                return mstrRegressionKey;
             }
 
             set
@@ -92,9 +84,7 @@ namespace DataFitX3
         {
             get
             {
-                string NumberDisplayFormat = default;
-                NumberDisplayFormat = mstrNumberDisplayFormat;
-                return NumberDisplayFormat;
+                return mstrNumberDisplayFormat;
             }
 
             set
@@ -107,9 +97,7 @@ namespace DataFitX3
         {
             get
             {
-                bool IsReadOnly = default;
-                IsReadOnly = mblnIsReadOnly;
-                return IsReadOnly;
+                return mblnIsReadOnly;
             }
         }
 

@@ -211,8 +211,7 @@ namespace DataFitX3
 		{
 			get
 			{
-				bool functionRet = mblnIsValidExpression;
-				return functionRet;
+				return mblnIsValidExpression;
 			}
 		}
 

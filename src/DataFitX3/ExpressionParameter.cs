@@ -16,8 +16,7 @@ namespace DataFitX3
 			get
 			{
 
-				string Name = mstrName;
-				return Name;
+				return mstrName;
 			}
 		}
 		
@@ -32,8 +31,7 @@ namespace DataFitX3
 		{
 			get
 			{
-				double Value = mdblValue;
-				return Value;
+				return mdblValue;
 			}
 			set
 			{

@@ -87,8 +87,7 @@ namespace DataFitX3
 		//NewEnum Read Only Property
 		public IEnumerator GetEnumerator()
 		{
-			IEnumerator NewEnum = mCol.GetEnumerator();
-			return NewEnum;
+			return mCol.GetEnumerator();
 		}
 		
 		//Remove Method

@@ -90,9 +90,7 @@ namespace DataFitX3
         {
             get
             {
-                double CovarianceRet = default;
-                CovarianceRet = mdblCovariance;
-                return CovarianceRet;
+                return mdblCovariance;
             }
             set { mdblCovariance = value; }
         }
@@ -138,9 +136,7 @@ namespace DataFitX3
         {
             get
             {
-                bool IsSolvedRet = default;
-                IsSolvedRet = mblnIsSolved;
-                return IsSolvedRet;
+                return mblnIsSolved;
             }
             set { mblnIsSolved = value; }
         }
@@ -149,9 +145,7 @@ namespace DataFitX3
         {
             get
             {
-                bool EstimateDefinedRet = default;
-                EstimateDefinedRet = mblnEstimateDefined;
-                return EstimateDefinedRet;
+                return mblnEstimateDefined;
             }
             set { mblnEstimateDefined = value; }
         }
@@ -160,9 +154,7 @@ namespace DataFitX3
         {
             get
             {
-                double InitialEstimateRet = default;
-                InitialEstimateRet = mdblEstimate;
-                return InitialEstimateRet;
+                return mdblEstimate;
             }
             set
             {
@@ -175,9 +167,7 @@ namespace DataFitX3
         {
             get
             {
-                EstimateTypeEnum InitialEstimateTypeRet = default;
-                InitialEstimateTypeRet = (EstimateTypeEnum) mlngConstant;
-                return InitialEstimateTypeRet;
+                return (EstimateTypeEnum) mlngConstant;
             }
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.NoOptimization)]
             set
@@ -206,9 +196,7 @@ namespace DataFitX3
         {
             get
             {
-                double PreviousValueRet = default;
-                PreviousValueRet = mdblPreviousValue;
-                return PreviousValueRet;
+                return mdblPreviousValue;
             }
         }
 

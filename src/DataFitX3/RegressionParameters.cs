@@ -19,9 +19,7 @@ namespace DataFitX3
         {
             get
             {
-                bool IsSolvedRet = default;
-                IsSolvedRet = mblnIsSolved;
-                return IsSolvedRet;
+                return mblnIsSolved;
             }
             set
             {
@@ -91,9 +89,7 @@ namespace DataFitX3
 
         public IEnumerator GetEnumerator()
         {
-            IEnumerator GetEnumeratorRet = default;
-            GetEnumeratorRet = mCol.GetEnumerator();
-            return GetEnumeratorRet;
+            return mCol.GetEnumerator();
         }
 
 
