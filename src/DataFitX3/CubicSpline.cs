@@ -308,7 +308,7 @@ namespace DataFitX3
 			}
 			else
 			{
-				it = (int)Math.Round(Math.Pow(2.0, (double)(n - 2)));
+				it = (int)Math.Round(Math.Pow(2.0, n - 2));
 				tnm = it;
 				x = (b - a) / tnm;
 				double del = x;

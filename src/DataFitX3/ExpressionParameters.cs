@@ -20,7 +20,7 @@ namespace DataFitX3
 			
 			//set the properties passed into the method
 			objNewMember.SetName(sKey);
-			objNewMember.Value = (double)0;
+			objNewMember.Value = 0;
 			
 			if(Strings.Len(sKey) == 0)
 			{

@@ -71,7 +71,7 @@ namespace DataFitX3
                 ProjectData.ClearProjectError();
                 try
                 {
-                    CountRet = (int)mCol.Count;
+                    CountRet = mCol.Count;
                 }
                 catch (Exception e)
                 {
