@@ -417,7 +417,7 @@ namespace DataFitX3
 			return Result;
 		}
 		
-		private bool rtbis(ref double X1, ref double X2, ref double Result, ref double ptrRoot, ref double xacc)
+		private bool rtbis(ref double X1, ref double X2, ref double Result, ref double YVal, ref double xacc)
 		{
 			double C;
 			double L = default;
@@ -430,7 +430,7 @@ namespace DataFitX3
 			if (!Evaluate(X1, ref L))
 				return false;
 
-			if (L < ptrRoot)
+			if (L < YVal)
 			{
 				Result = X1;
 				dx = X2 - X1;
@@ -448,9 +448,9 @@ namespace DataFitX3
 				C = Result + dx;
 				if (!Evaluate(C, ref D))
 					break;
-				if (D <= ptrRoot)
+				if (D <= YVal)
 					Result = C;
-				if (Math.Abs(dx) < xacc | D == ptrRoot)
+				if (Math.Abs(dx) < xacc | D == YVal)
 					return true;
 			}
 
