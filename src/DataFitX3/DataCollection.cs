@@ -285,7 +285,7 @@ namespace DataFitX3
 			string varRecord = "";
 			bool blnValidData = false;
 			string strQuote = "";
-			System.DateTime strDate = default(System.DateTime);
+			System.DateTime dtmDate = default(System.DateTime);
 			int intErrNumber = 0;
 			
 			try {
@@ -319,8 +319,8 @@ namespace DataFitX3
 												strLines[i] = Strings.Replace(strLines[i], DateSep, modCommon.gstrDateSep, 1, -1, CompareMethod.Binary);
 											}
 											if (Information.IsDate(strLines[i])) {
-												strDate = Conversions.ToDate(strLines[i]);
-												strLines[i] = Conversions.ToString(strDate.ToOADate());
+												dtmDate = Conversions.ToDate(strLines[i]);
+												strLines[i] = Conversions.ToString(dtmDate.ToOADate());
 											} else {
 												blnValidData = false;
 												break;
@@ -369,8 +369,8 @@ namespace DataFitX3
 												strLines[i] = Strings.Replace(strLines[i], DateSep, modCommon.gstrDateSep, 1, -1, CompareMethod.Binary);
 											}
 											if (Information.IsDate(strLines[i])) {
-												strDate = Conversions.ToDate(strLines[i]);
-												strLines[i] = Conversions.ToString(strDate.ToOADate());
+												dtmDate = Conversions.ToDate(strLines[i]);
+												strLines[i] = Conversions.ToString(dtmDate.ToOADate());
 											} else {
 												blnValidData = false;
 												break;
@@ -422,8 +422,8 @@ namespace DataFitX3
 												strLines[i] = Strings.Replace(strLines[i], DateSep, modCommon.gstrDateSep, 1, -1, CompareMethod.Binary);
 											}
 											if (Information.IsDate(strLines[i])) {
-												strDate = Conversions.ToDate(strLines[i]);
-												strLines[i] = Conversions.ToString(strDate.ToOADate());
+												dtmDate = Conversions.ToDate(strLines[i]);
+												strLines[i] = Conversions.ToString(dtmDate.ToOADate());
 											} else {
 												blnValidData = false;
 												break;
@@ -469,8 +469,8 @@ namespace DataFitX3
 												strLines[i] = Strings.Replace(strLines[i], DateSep, modCommon.gstrDateSep, 1, -1, CompareMethod.Binary);
 											}
 											if (Information.IsDate(strLines[i])) {
-												strDate = Conversions.ToDate(strLines[i]);
-												strLines[i] = Conversions.ToString(strDate.ToOADate());
+												dtmDate = Conversions.ToDate(strLines[i]);
+												strLines[i] = Conversions.ToString(dtmDate.ToOADate());
 											} else {
 												blnValidData = false;
 												break;
@@ -525,7 +525,7 @@ namespace DataFitX3
 			string[] strHeadings = null;
 			int intHeadings = 0;
 			string strQuote = "";
-			System.DateTime strDate = default(System.DateTime);
+			System.DateTime dtmDate = default(System.DateTime);
 			int intErrNumber = 0;
 
 			try {
@@ -581,8 +581,8 @@ namespace DataFitX3
 												strLines[i] = Strings.Replace(strLines[i], DateSep, modCommon.gstrDateSep, 1, -1, CompareMethod.Binary);
 											}
 											if (Information.IsDate(strLines[i])) {
-												strDate = Conversions.ToDate(strLines[i]);
-												strLines[i] = Conversions.ToString(strDate.ToOADate());
+												dtmDate = Conversions.ToDate(strLines[i]);
+												strLines[i] = Conversions.ToString(dtmDate.ToOADate());
 											} else {
 												blnValidData = false;
 												break;
@@ -631,8 +631,8 @@ namespace DataFitX3
 												strLines[i] = Strings.Replace(strLines[i], DateSep, modCommon.gstrDateSep, 1, -1, CompareMethod.Binary);
 											}
 											if (Information.IsDate(strLines[i])) {
-												strDate = Conversions.ToDate(strLines[i]);
-												strLines[i] = Conversions.ToString(strDate.ToOADate());
+												dtmDate = Conversions.ToDate(strLines[i]);
+												strLines[i] = Conversions.ToString(dtmDate.ToOADate());
 											} else {
 												blnValidData = false;
 												break;
@@ -679,8 +679,8 @@ namespace DataFitX3
 											strLines[i] = Strings.Replace(strLines[i], DateSep, modCommon.gstrDateSep, 1, -1, CompareMethod.Binary);
 										}
 										if (Information.IsDate(strLines[i])) {
-											strDate = Conversions.ToDate(strLines[i]);
-											strLines[i] = Conversions.ToString(strDate.ToOADate());
+											dtmDate = Conversions.ToDate(strLines[i]);
+											strLines[i] = Conversions.ToString(dtmDate.ToOADate());
 										} else {
 											blnValidData = false;
 											break;
@@ -727,8 +727,8 @@ namespace DataFitX3
 											strLines[i] = Strings.Replace(strLines[i], DateSep, modCommon.gstrDateSep, 1, -1, CompareMethod.Binary);
 										}
 										if (Information.IsDate(strLines[i])) {
-											strDate = Conversions.ToDate(strLines[i]);
-											strLines[i] = Conversions.ToString(strDate.ToOADate());
+											dtmDate = Conversions.ToDate(strLines[i]);
+											strLines[i] = Conversions.ToString(dtmDate.ToOADate());
 										} else {
 											blnValidData = false;
 											break;
