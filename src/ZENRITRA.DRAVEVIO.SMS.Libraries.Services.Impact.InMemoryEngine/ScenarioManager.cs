@@ -55,7 +55,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         private Dictionary<Guid, CostModifierTotals> _sectionCostModifiers = new Dictionary<Guid, CostModifierTotals>();
         private bool firstYearRan;
 
-        // the in-memory portfolio the loading steps fill (P1, P5, LoadContext)
+        // the in-memory portfolio that LoadContext and the work item and system loading steps fill
         private HashSet<OrganizationHeirarchy> orgs;
         private HashSet<Facility> facilities;
         private ISet<Building_System> systems;
