@@ -237,7 +237,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         }
 
         public RSL_Record DesignLife { get; set; }
-        public Managers.LookupItem<int> setOfCiFamlyByCMC { get; set; }
+        public Managers.LookupItem<int> CiFamily { get; set; }
         public Inspection_Data LatestInspectionData(DateTime? currentDate = null)
         {
             if (this.InspectionDatas.Count == 0)

@@ -91,7 +91,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
 						{
 							HashSet<CMC_Family> allCiFamiliesForCmc = null;
 							CMC_Family allCmcsCiFamily = null;
-							ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Managers.LookupItem<int> setOfCiFamlyByCMC;
+							ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Managers.LookupItem<int> ciFamily;
 							try
 							{
 								allCiFamiliesForCmc = _lookupManager.GetCMCFamily(s.SEC_CMC_LINK ?? 0).ToHashSet();
@@ -105,23 +105,23 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
 							
 							if (allCmcsCiFamily == null)
 							{
-								setOfCiFamlyByCMC = new LookupItem<int>(
+								ciFamily = new LookupItem<int>(
 									_lookupManager.ROCMCs.First(c => s.SEC_CMC_LINK == c.ID).CMC_DESC,
 									-1);
 							}
 							else
 							{
-								setOfCiFamlyByCMC = _lookupManager.GetCIFamily(allCmcsCiFamily.CI_FAMILY_ID);
+								ciFamily = _lookupManager.GetCIFamily(allCmcsCiFamily.CI_FAMILY_ID);
 							}
 
 
-							if (setOfCiFamlyByCMC.Label == string.Empty)
+							if (ciFamily.Label == string.Empty)
 							{
 								exceptions.Enqueue(
-									new Exception($"Component Index is undefined. {{Name: \"{s.Name}\", SectionId: \"{s.ID}\", CMC: \"{setOfCiFamlyByCMC.Label}\" }}"));
+									new Exception($"Component Index is undefined. {{Name: \"{s.Name}\", SectionId: \"{s.ID}\", CMC: \"{ciFamily.Label}\" }}"));
 							}
 
-							s.setOfCiFamlyByCMC = setOfCiFamlyByCMC;
+							s.CiFamily = ciFamily;
 						});
 				}, "One or more Section CMC's are missing Component Index.");
 			}

@@ -107,9 +107,9 @@ namespace SMS.Tests
 
             new ScenarioManager.SetupScenarioManager(Lookups(), org).AddLookupCMCInformation();
 
-            Assert.Equal(("Roofing", 7), (sections[0].setOfCiFamlyByCMC.Label, sections[0].setOfCiFamlyByCMC.Value));
-            Assert.Equal(("Walls", 8), (sections[1].setOfCiFamlyByCMC.Label, sections[1].setOfCiFamlyByCMC.Value));
-            Assert.Equal(("Tile", -1), (sections[2].setOfCiFamlyByCMC.Label, sections[2].setOfCiFamlyByCMC.Value));   // no family: the CMC's name
+            Assert.Equal(("Roofing", 7), (sections[0].CiFamily.Label, sections[0].CiFamily.Value));
+            Assert.Equal(("Walls", 8), (sections[1].CiFamily.Label, sections[1].CiFamily.Value));
+            Assert.Equal(("Tile", -1), (sections[2].CiFamily.Label, sections[2].CiFamily.Value));   // no family: the CMC's name
         }
 
         [Fact]
