@@ -17,11 +17,11 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             public Inspection_Data.Sources? InspSource;
             public Inspection_Type.InspType InspType;
 
-            public InspData(System.DateTime dtInspDate, double dCI, Inspection_Type.InspType ititInspType)
+            public InspData(System.DateTime dtInspDate, double dCI, Inspection_Type.InspType eInspType)
             {
                 this.InspDate = dtInspDate;
                 this.CI = dCI;
-                this.InspType = ititInspType;
+                this.InspType = eInspType;
                 this.InspSource = null;
             }
         }

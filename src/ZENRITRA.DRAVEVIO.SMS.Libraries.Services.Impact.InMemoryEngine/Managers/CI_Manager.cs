@@ -470,7 +470,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 
 			double AgeData = CI_CurveFitting.ComputeSectionAge(yearBuilt, latestInspection.InspectionDate.Value);
 
-			double t_i_p_lowa = AgeData / (double)designLife.ServiceLife;
+			double ageDataRatio = AgeData / (double)designLife.ServiceLife;
 
 
 			#region CALC beta
@@ -478,7 +478,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 
 			double numerator1 = -System.Math.Log((double)section.CI / 100);
 			double denominator1 = System.Math.Log(100 / (double)designLife.TerminalCI );
-			beta = section.CI != null && section.CI > 0 && designLife.ServiceLife != null && designLife.ServiceLife > 0 ? t_i_p_lowa - System.Math.Pow(numerator1 / denominator1, 0.3787878787878788) : 0;
+			beta = section.CI != null && section.CI > 0 && designLife.ServiceLife != null && designLife.ServiceLife > 0 ? ageDataRatio - System.Math.Pow(numerator1 / denominator1, 0.3787878787878788) : 0;
 
 
 			#endregion
@@ -487,7 +487,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 
 			section.Beta = (section.DateSource == "Input" && beta > 0) ? 1 + beta * betaShiftFactor : 1 + beta;
 			section.Alpha = CI_CurveFitting.ComputeAlpha((double?)section.CI !=null?(double)section.CI:0,
-											t_i_p_lowa, (double)section.A, (double)section.Beta,  (double)designLife.TerminalCI);
+											ageDataRatio, (double)section.A, (double)section.Beta,  (double)designLife.TerminalCI);
 
 			section.RemainingServiceLife = ((double)(designLife.ServiceLife * section.Beta) - Age);
 
