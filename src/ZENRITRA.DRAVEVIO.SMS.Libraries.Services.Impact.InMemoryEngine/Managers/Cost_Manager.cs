@@ -402,9 +402,9 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
         /// <summary>
         /// CostWithUnits
         /// </summary>
-        public double CostWithUnits(LookupDataManager lookupManager, Inflation_Set oIS, ActivityLevel eActLevel, ActivityName eActName, Cost_MOA sMoa, RSL_Set rslSet, int iHVACZone, int iYear, int iKey1, int iKey2, double dACF, double dQuantity, bool bIsHousing, bool bIsHistoric, bool bIsAdditionalAccess, bool bIsHighSecurity, int iNumberOfFloors, int iBldgHouseMultiNo)
+        public double CostWithUnits(LookupDataManager lookupManager, Inflation_Set oIS, ActivityLevel eActLevel, ActivityName eActName, Cost_MOA moa, RSL_Set rslSet, int iHVACZone, int iYear, int iKey1, int iKey2, double dACF, double dQuantity, bool bIsHousing, bool bIsHistoric, bool bIsAdditionalAccess, bool bIsHighSecurity, int iNumberOfFloors, int iBldgHouseMultiNo)
         {
-            return CostWithUnits(lookupManager, oIS, eActLevel, eActName, sMoa, rslSet, iHVACZone, iYear, iKey1, iKey2, dACF, dQuantity, bIsHousing, bIsHistoric, bIsAdditionalAccess, bIsHighSecurity, iNumberOfFloors, iBldgHouseMultiNo, 9999);
+            return CostWithUnits(lookupManager, oIS, eActLevel, eActName, moa, rslSet, iHVACZone, iYear, iKey1, iKey2, dACF, dQuantity, bIsHousing, bIsHistoric, bIsAdditionalAccess, bIsHighSecurity, iNumberOfFloors, iBldgHouseMultiNo, 9999);
 
         }
 
@@ -755,8 +755,8 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             if (year == null)
             {
                 // Get the InflationRate for a year BEFORE this one (the earliest year when none is before it).
-                var iif = (from f in oIS.Inflation_Records where f.InflationSet_Link == oIS.InflationSet_ID select f).ToList();
-                Inflation_Record iir = (iif.Where(f => f.Year < iYear).DefaultIfEmpty(iif.Aggregate((i1, i2) => i1.Year < i2.Year ? i1 : i2)).Aggregate((i1, i2) => i1.Year > i2.Year ? i1 : i2));
+                var inflationRecords = (from f in oIS.Inflation_Records where f.InflationSet_Link == oIS.InflationSet_ID select f).ToList();
+                Inflation_Record iir = (inflationRecords.Where(f => f.Year < iYear).DefaultIfEmpty(inflationRecords.Aggregate((i1, i2) => i1.Year < i2.Year ? i1 : i2)).Aggregate((i1, i2) => i1.Year > i2.Year ? i1 : i2));
                 iIndex = (int)(iir.Index ?? 0);
 
                 for (int x = (int)iir.Year + 1; x <= iYear; x++)
