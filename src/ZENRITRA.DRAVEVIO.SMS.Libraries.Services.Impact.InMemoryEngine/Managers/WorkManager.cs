@@ -729,7 +729,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             Standard oStandard = oSection.Standard;
 
             string strCorrectionDesc = null;
-            bool bResult = false;
+            bool bPaintResult = false;
             bool bRepairResult = false;
             bool bReplaceResult = false;
             Component_Section_WorkItem_Analyzer oAnalyzer;
@@ -748,7 +748,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                 {
                     if (oSection.Painted && oSection.ProjectedCCI >= 0 && (oSection.ProjectedCCI < oStandard.PaintCI || oSection.PaintRSL < oStandard.MaximumRPL) && oSection.RemainingServiceLife > 2)
                     {
-                        bResult = true;
+                        bPaintResult = true;
                     }
                 }
             }
@@ -800,7 +800,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                 CreateSectionWorkItem(oSection, _RepairActivityId, strCorrectionDesc, oAnalyzer.RepairData.WorkCost, oAnalyzer.RepairPenaltyCost, oAnalyzer.RepairData.FundsGenerated, oAnalyzer.RepairData.RRRatio, oAnalyzer.RepairData.ROI, bCheckCritical, oAnalyzer.SectionData.RSLRecord, oSection.Quantity ?? 0);
             }
 
-            if (bResult && !bCheckCritical && !bReplaceResult && !bRepairResult)
+            if (bPaintResult && !bCheckCritical && !bReplaceResult && !bRepairResult)
             {
                 oAnalyzer.CalculatePaintValues(m_FY, -1, entityConnectionString);
                 strCorrectionDesc = "Paint " + oSection.System_Component.DisplayLabel + " " + oSection.DisplayLabel(_configManager.UseUniformat);
@@ -816,7 +816,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             Component_Section oSection = oSample.Inspection_Data.Component_Section;
 
             string strCorrectionDesc = null;
-            bool bResult = false;
+            bool bPaintResult = false;
             bool bRepairResult = false;
             bool bReplaceResult = false;
             Component_Section_WorkItem_Analyzer oAnalyzer;
@@ -827,7 +827,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             }
             if (oSection.Painted && oSample.PaintRating != null && oSample.PaintRating >= 0 && oSample.PaintRating >= 0 && oSample.PaintRating < oStandard.PaintCI)
             {
-                bResult = true;
+                bPaintResult = true;
             }
 
             oAnalyzer = new Component_Section_WorkItem_Analyzer(_lookupManager, oSection, dateToBeCompleted, m_FY, true);
@@ -862,7 +862,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                     oAnalyzer.SectionData.RSLRecord,
                     oSample.Quantity ?? 0);
             }
-            else if (bRepairResult || bResult) // Create repair wi
+            else if (bRepairResult || bPaintResult) // Create repair wi
             {
                 if (bRepairResult)
                 {
@@ -881,7 +881,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                 }
             }
 
-            if (bResult && !bReplaceResult && !bRepairResult)
+            if (bPaintResult && !bReplaceResult && !bRepairResult)
             {
                 oAnalyzer.CalculatePaintValues(m_FY, -1, null);
                 strCorrectionDesc = "Paint " + oSample.Sample_Location.Name + " " + oSection.System_Component.DisplayLabel + " " + oSection.DisplayLabel(_configManager.UseUniformat) + " - Sample Work Items";
@@ -1578,11 +1578,11 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 
             var allWorkItemsInFiscalYear = _owner.AllWorkItems.OfType<FacilityWorkItem>().Where(fwi => fwi.FundingFY == m_FY && !(fwi is ComponentSectionWorkItem));
 
-            var foo = allWorkItemsInFiscalYear.ToList();
+            var buildingWorkItems = allWorkItemsInFiscalYear.ToList();
             if (bSimulation)
-                foo = foo.Where(w => w.Status != (int)(RO_Status.StatusType.Completed)).ToList();
+                buildingWorkItems = buildingWorkItems.Where(w => w.Status != (int)(RO_Status.StatusType.Completed)).ToList();
 
-            foreach (var BWI in foo)
+            foreach (var BWI in buildingWorkItems)
             {
                 if (BWI.Facility != null)
                 {
