@@ -113,7 +113,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                             {
                                 using (var proxyDisabled = GetNewDisabledProxyCreationImpactContext())
                                 {
-                                    var inspectionIds = GetIncludedInspectionDataIds2(proxyDisabled);
+                                    var inspectionIds = GetIncludedFunctionalAreaInspectionDataIds(proxyDisabled);
                                     inspections1 =
                                         proxyDisabled.Inspection_Data.Where(insp => inspectionIds.Contains(insp.INSP_DATA_ID)).ToHashSet();
                                 }

@@ -287,7 +287,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         }
 
         // the inspections of the sections that belong to the included functional areas
-        private IQueryable<Guid> GetIncludedInspectionDataIds2(ImpactContext context)
+        private IQueryable<Guid> GetIncludedFunctionalAreaInspectionDataIds(ImpactContext context)
         {
             IQueryable<Guid> functionalAreaIds = GetIncludedFunctionalAreaIds(context);
             return context.Inspection_Data
