@@ -148,18 +148,18 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 
 		private void UpdateComplexBldgMetrics(Complex org)
 		{
-			var otherSum = org.Facilities.Where(f => f.AllSections.Where(s => s.LatestInspectionData(_currentDate) != null).FirstOrDefault() != null);
+			var inspectedFacilities = org.Facilities.Where(f => f.AllSections.Where(s => s.LatestInspectionData(_currentDate) != null).FirstOrDefault() != null);
 			Organization_Building Org_Bldg = org.Organization_Building;
-			Org_Bldg.Bldg_NONEMPTY_PRV = otherSum.Sum(f =>
+			Org_Bldg.Bldg_NONEMPTY_PRV = inspectedFacilities.Sum(f =>
 			{
 				if (f.Replacement_Cost == null) return 0;
 				return (decimal)f.Replacement_Cost;
 			});
 			if ((double)Org_Bldg.Bldg_NONEMPTY_PRV != 0)
 			{
-				Org_Bldg.Bldg_CI = otherSum.Sum(f => (double?)(f.CI * (double)(f.Replacement_Cost == null ? 0 : f.Replacement_Cost))) / (double)Org_Bldg.Bldg_NONEMPTY_PRV;
-				Org_Bldg.Bldg_PI = otherSum.Sum(f => (double?)(f.PI * (double)(f.Replacement_Cost == null ? 0 : f.Replacement_Cost))) / (double)Org_Bldg.Bldg_NONEMPTY_PRV;
-				Org_Bldg.Bldg_FCI = otherSum.Sum(f => (double?)(f.FCI * (double)(f.Replacement_Cost == null ? 0 : f.Replacement_Cost))) / (double)Org_Bldg.Bldg_NONEMPTY_PRV;
+				Org_Bldg.Bldg_CI = inspectedFacilities.Sum(f => (double?)(f.CI * (double)(f.Replacement_Cost == null ? 0 : f.Replacement_Cost))) / (double)Org_Bldg.Bldg_NONEMPTY_PRV;
+				Org_Bldg.Bldg_PI = inspectedFacilities.Sum(f => (double?)(f.PI * (double)(f.Replacement_Cost == null ? 0 : f.Replacement_Cost))) / (double)Org_Bldg.Bldg_NONEMPTY_PRV;
+				Org_Bldg.Bldg_FCI = inspectedFacilities.Sum(f => (double?)(f.FCI * (double)(f.Replacement_Cost == null ? 0 : f.Replacement_Cost))) / (double)Org_Bldg.Bldg_NONEMPTY_PRV;
 
 			}
 			else
@@ -176,14 +176,14 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 
 		private void UpdateOrgBldgMetrics(OrganizationHeirarchy org)
 		{
-			var otherSum = org.ChildOrganizationHierarchies;
+			var childOrgs = org.ChildOrganizationHierarchies;
 			Organization_Building Org_Bldg = org.Organization_Building;
 			Org_Bldg.Bldg_NONEMPTY_PRV = org.ChildOrganizationHierarchies.Sum(o => (decimal?)o.Organization_Building.Bldg_NONEMPTY_PRV) ?? 0;
 			if ((double)Org_Bldg.Bldg_NONEMPTY_PRV != 0)
 			{
-				Org_Bldg.Bldg_CI = otherSum.Sum(o => (o.Organization_Building.Bldg_CI * (double)o.Organization_Building.Bldg_NONEMPTY_PRV)) / (double)Org_Bldg.Bldg_NONEMPTY_PRV;
-				Org_Bldg.Bldg_PI = otherSum.Sum(o => (o.Organization_Building.Bldg_PI * (double)o.Organization_Building.Bldg_NONEMPTY_PRV)) / (double)Org_Bldg.Bldg_NONEMPTY_PRV;
-				Org_Bldg.Bldg_FCI = otherSum.Sum(o => (o.Organization_Building.Bldg_FCI * (double)o.Organization_Building.Bldg_NONEMPTY_PRV)) / (double)Org_Bldg.Bldg_NONEMPTY_PRV;
+				Org_Bldg.Bldg_CI = childOrgs.Sum(o => (o.Organization_Building.Bldg_CI * (double)o.Organization_Building.Bldg_NONEMPTY_PRV)) / (double)Org_Bldg.Bldg_NONEMPTY_PRV;
+				Org_Bldg.Bldg_PI = childOrgs.Sum(o => (o.Organization_Building.Bldg_PI * (double)o.Organization_Building.Bldg_NONEMPTY_PRV)) / (double)Org_Bldg.Bldg_NONEMPTY_PRV;
+				Org_Bldg.Bldg_FCI = childOrgs.Sum(o => (o.Organization_Building.Bldg_FCI * (double)o.Organization_Building.Bldg_NONEMPTY_PRV)) / (double)Org_Bldg.Bldg_NONEMPTY_PRV;
 			}
 			else
 			{
