@@ -127,8 +127,8 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         {
             if (obj is Inspection_Data)
             {
-                var myobj = (Inspection_Data)obj;
-                return DateTime.Compare(this.InspectionDate.Value, myobj.InspectionDate.Value) * -1;    // multiply by -1 to order by DESC
+                var other = (Inspection_Data)obj;
+                return DateTime.Compare(this.InspectionDate.Value, other.InspectionDate.Value) * -1;    // multiply by -1 to order by DESC
             }
             else
             {

@@ -101,16 +101,16 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
 
 		public int CompareTo(object obj)
 		{
-			WorkItem Cast = (WorkItem)obj;
+			WorkItem other = (WorkItem)obj;
 
-			if (MustDo == true && Cast.MustDo != true)
-				return Convert.ToDouble(101).CompareTo(Cast.Score) * -1;
-			if (Cast.MustDo == true && MustDo != true)
+			if (MustDo == true && other.MustDo != true)
+				return Convert.ToDouble(101).CompareTo(other.Score) * -1;
+			if (other.MustDo == true && MustDo != true)
 				return Nullable.Compare(Score, Convert.ToDouble(101)) * -1;
-			if (Score == Cast.Score)
-				return Nullable.Compare(ActualCost, Cast.ActualCost) * -1;
+			if (Score == other.Score)
+				return Nullable.Compare(ActualCost, other.ActualCost) * -1;
 
-			return Nullable.Compare(Score, Cast.Score) * -1;
+			return Nullable.Compare(Score, other.Score) * -1;
 		}
 
         /// <summary>

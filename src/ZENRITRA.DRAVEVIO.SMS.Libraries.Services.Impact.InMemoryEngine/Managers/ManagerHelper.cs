@@ -45,14 +45,14 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
         /// <summary>
         /// Gets the single assessment instance having no assessment set, given an IAA and an assessment
         /// </summary>
-        /// <param name="iha"></param>
+        /// <param name="iaa"></param>
         /// <param name="compareDate"></param>
         /// <param name="assessment"></param>
         /// <returns></returns>
-        public static AssessmentInstance GetScenarioLatestAssessmentInstanceHavingNoSet(IAmAssessible iha, DateTime compareDate,
+        public static AssessmentInstance GetScenarioLatestAssessmentInstanceHavingNoSet(IAmAssessible iaa, DateTime compareDate,
             Assessment assessment)
         {
-            var instances = iha.AssessmentInstances.Where(i0 => i0.AssessmentSets.Count == 0 &&
+            var instances = iaa.AssessmentInstances.Where(i0 => i0.AssessmentSets.Count == 0 &&
                                                  i0.Assessment == assessment && (i0.FutureDate ?? i0.Date) <= compareDate)
                 .OrderByDescending(i1 => i1.FutureDate ?? i1.Date).FirstOrDefault();
 

@@ -115,29 +115,29 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                     foreach (PSMeasureLabel oLabel in oObjective.PSMeasureLabels)
                     {
                         // String comparison for String and Guid data types, and between comparison for int and double data types
-                        String t = String.Empty;
+                        String whereClause = String.Empty;
                         object[] values = new object[0];
 
-                        t += " (";
+                        whereClause += " (";
                         if (oObjective.MeasureType.MeasureDataType.DataTypeCode == "S")
                         {
-                            t += oObjective.MeasureType.KeyField + " =@0";
+                            whereClause += oObjective.MeasureType.KeyField + " =@0";
                             values = new object[] { oLabel.LinkMin };
                         }
                         else if (oObjective.MeasureType.MeasureDataType.DataTypeCode == "G")
                         {
-                            t += oObjective.MeasureType.KeyField + " =@0";
+                            whereClause += oObjective.MeasureType.KeyField + " =@0";
                             values = new object[] { Guid.Parse(oLabel.LinkMin) };
                         }
                         else
                             if (_lookupManager.Intervals.Where(x => x.IntervalType == oObjective.MeasureType.IntervalLink).ToList().Count > 0)
-                                t += oObjective.MeasureType.KeyField + ">=" + Convert.ToDouble(oLabel.LinkMin).ToString(System.Globalization.CultureInfo.InvariantCulture) + " AND " + oObjective.MeasureType.KeyField + "<=" + Convert.ToDouble(oLabel.LinkMax).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                                whereClause += oObjective.MeasureType.KeyField + ">=" + Convert.ToDouble(oLabel.LinkMin).ToString(System.Globalization.CultureInfo.InvariantCulture) + " AND " + oObjective.MeasureType.KeyField + "<=" + Convert.ToDouble(oLabel.LinkMax).ToString(System.Globalization.CultureInfo.InvariantCulture);
                             else
-                                t += oObjective.MeasureType.KeyField + "=" + Convert.ToDouble(oLabel.LinkMin).ToString(System.Globalization.CultureInfo.InvariantCulture);
-                        t += ") AND (FiscalYear = " + m_nFiscalYear + ")";
+                                whereClause += oObjective.MeasureType.KeyField + "=" + Convert.ToDouble(oLabel.LinkMin).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                        whereClause += ") AND (FiscalYear = " + m_nFiscalYear + ")";
 
                         // find all the work items that meet the criteria for the measure
-                        masterBuilding3s.AsQueryable().Where(t, values).Select(m => m.SectionWorkItem).Distinct().ToList().SelectMany(w => w.WorkItemScores).Where(wis => wis.ObjectiveLink == oObjective.PSObj_ID).ToList().ForEach(s => s.PointValue = Convert.ToInt32(oLabel.PointValue));
+                        masterBuilding3s.AsQueryable().Where(whereClause, values).Select(m => m.SectionWorkItem).Distinct().ToList().SelectMany(w => w.WorkItemScores).Where(wis => wis.ObjectiveLink == oObjective.PSObj_ID).ToList().ForEach(s => s.PointValue = Convert.ToInt32(oLabel.PointValue));
                     }
 
                     i++;
