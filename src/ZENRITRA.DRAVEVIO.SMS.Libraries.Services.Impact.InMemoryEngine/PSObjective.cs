@@ -112,7 +112,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
             {
                 foreach (PSObjective oObjective in SubObjectives)
                 {
-                    oObjective.RefreshOverallWeights((double)WeightOverall.Value);
+                    oObjective.RefreshOverallWeights(WeightOverall.Value);
                 }
             }
         }

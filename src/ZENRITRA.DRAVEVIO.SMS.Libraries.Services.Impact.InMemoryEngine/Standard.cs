@@ -63,7 +63,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         {
             get
             {
-                return (float)(float)StandardMeasure("RepairReplaceRatio");
+                return (float)StandardMeasure("RepairReplaceRatio");
             }
         }
 

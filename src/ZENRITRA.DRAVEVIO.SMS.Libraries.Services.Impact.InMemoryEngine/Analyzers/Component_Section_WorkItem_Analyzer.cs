@@ -168,12 +168,12 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Analyze
         private int GetComputedCI(DateTime calculationDate)
         {
             return (int)CI_CurveFitting.ComputeCI(
-                        (double)oSectInfo.Section.A.Value,
-                        (double)oSectInfo.Section.Alpha.Value,
-                        (double)oSectInfo.Section.Beta.Value,
-                        (int)oSectInfo.Section.YearBuilt.Value,
+                        oSectInfo.Section.A.Value,
+                        oSectInfo.Section.Alpha.Value,
+                        oSectInfo.Section.Beta.Value,
+                        oSectInfo.Section.YearBuilt.Value,
                         calculationDate,
-                        (double)oSectInfo.DesignLife,
+                        oSectInfo.DesignLife,
                         (short)oSectInfo.TerminalCI);
         }
 
@@ -304,7 +304,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Analyze
 
             int FY_Age = intCompletionYear - (int)oSectInfo.Section.YearBuilt;
 
-            double dRepair_F_Constant = (double)(FY_Age / oSectInfo.DesignLife);
+            double dRepair_F_Constant = (FY_Age / oSectInfo.DesignLife);
             double dRepair_CI = this.mdRepairCI;
 
             double dRepair_A = (double)this.oSectInfo.Section.A;
@@ -315,7 +315,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Analyze
                 dRepair_A,
                 dRepair_Alpha,
                 dRepair_Beta,
-                (double)oSectInfo.DesignLife,
+                oSectInfo.DesignLife,
                 (short)oSectInfo.TerminalCI);
 
             double dFY_Age50CI = CI_CurveFitting.ComputeSectionAge(
@@ -323,7 +323,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Analyze
                 calculationDate);
             double dPostRepair_Age = dFY_Age50CI - dAgeOnCI;
 
-            double Repair_IrAdjFactor = (double)Math.Pow(Math.E, (-1 * oSectInfo.RepairAdjFactor * dRepair_F_Constant));
+            double Repair_IrAdjFactor = Math.Pow(Math.E, (-1 * oSectInfo.RepairAdjFactor * dRepair_F_Constant));
 
             if (dCost == -1)
             {
@@ -347,7 +347,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Analyze
                 oRepair.WorkCost = oSectInfo.MinWorkCost;
             }
 
-            this.oRepair.ASL = (double)(dPostRepair_Age * Repair_IrAdjFactor);
+            this.oRepair.ASL = (dPostRepair_Age * Repair_IrAdjFactor);
             this.oRepair.RSL = this.mdRSL + this.oRepair.ASL;
 
             this.oRepair.FundsGenerated = (this.oRepair.ASL / oSectInfo.DesignLife * oSectInfo.ReplaceCost);
@@ -444,7 +444,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Analyze
 
             // At a component level the replace performs the same way for section, therefore the asl is that of the section
             // there isn't a cascade down to a composite component
-            this.oReplace.ASL = (double)this.oSectInfo.DesignLife + dASL;
+            this.oReplace.ASL = this.oSectInfo.DesignLife + dASL;
             this.oReplace.RSL = this.oReplace.ASL;
 
             Double dueToEfficiency = (oReplace.ASL * ReplaceEfficiencySavings);
@@ -452,7 +452,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Analyze
 
             if (dCost == -1)
             {
-                this.oReplace.WorkCost = Cost_Manager.RoundToNearest((double)oSectInfo.ReplaceCost);
+                this.oReplace.WorkCost = Cost_Manager.RoundToNearest(oSectInfo.ReplaceCost);
             }
             else
             {

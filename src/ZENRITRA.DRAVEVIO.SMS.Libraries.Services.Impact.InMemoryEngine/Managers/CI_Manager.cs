@@ -271,7 +271,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 																 ? system.System_Component.Sum(c => (c.SYS_COMP_REPLACE_COST * c.SYS_COMP_CI)) / DCost
 																 : 0d;
 				system.BLDG_SYS_REPLACE_COST = DCost;
-				this.UpdatePerformanceRecord((IHavePerformanceRecords)system, (double)((system.BLDG_SYS_CI != null) ? system.BLDG_SYS_CI : -1), "CI");
+				this.UpdatePerformanceRecord(system, (double)((system.BLDG_SYS_CI != null) ? system.BLDG_SYS_CI : -1), "CI");
 			}
 		}
 
@@ -483,7 +483,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 
 			#endregion
 
-			section.A = (double?)100;
+			section.A = 100;
 
 			section.Beta = (section.DateSource == "Input" && beta > 0) ? 1 + beta * betaShiftFactor : 1 + beta;
 			section.Alpha = CI_CurveFitting.ComputeAlpha((double?)section.CI !=null?(double)section.CI:0,
@@ -550,7 +550,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 				Metric = sMetric,
 				Year = (short)this.FiscalYear
 			};
-			rec.Value = (double?)dIndex;
+			rec.Value = dIndex;
 			owner.PerformanceRecords.Add(rec);
 		}
 		#endregion

@@ -718,11 +718,11 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 
                         double dRangePct = 100 - (double)oRsl.TerminalCI;
 
-                        double dRepairPct = (double)dEvalPct / dRangePct;
+                        double dRepairPct = dEvalPct / dRangePct;
 
                         double dInitPct = dBase - dRepairPct;
 
-                        return System.Math.Pow((double)dInitPct, dCostRepairFactor);
+                        return System.Math.Pow(dInitPct, dCostRepairFactor);
                     }
 
 

@@ -929,7 +929,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                 if (GetWorkItemsFromCriticalSection(oSection).Count == 0)
                 {
                     oWorkItem = oSection.AddWorkItem(m_FY, oActivity.ID);
-                    oWorkItem.Quantity = (double)dQuantity;
+                    oWorkItem.Quantity = dQuantity;
                     oWorkItem.NewType = oSection.RO_CMC;
                     oWorkItem.OriginalType = oSection.RO_CMC;
                     oWorkItem.Status = (int)(RO_Status.StatusType.Identified);
@@ -1007,7 +1007,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                         bMustDo = false;
 
                     // Create work items
-                    oWorkItem = oSection.AddWorkItem(m_FY, (Guid)oActivity.ID);
+                    oWorkItem = oSection.AddWorkItem(m_FY, oActivity.ID);
                     oWorkItem.ActivityLink = oActivity.ID;
                     oWorkItem.Description = sDesc;
                     oWorkItem.FundingFY = (short)m_FY;
@@ -1533,7 +1533,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             foreach (ComponentSectionWorkItem oTWI in oProject.WorkItems)
             {
                 PerformComponentSectionWorkItem(oTWI, oStatComplete, bSimulation);
-                oTWI.ActualCost = (oTWI.EstimatedCost * (double)dCostMultiplier);
+                oTWI.ActualCost = (oTWI.EstimatedCost * dCostMultiplier);
                 oTWI.FSLink = oProject.FSLink;
                 oTWI.DateCompleted = _currentDate;
                 oTWI.FundingFY = oProject.FundingFY;
