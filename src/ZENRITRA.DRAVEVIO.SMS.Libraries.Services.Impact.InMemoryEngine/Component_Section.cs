@@ -91,9 +91,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
 
         protected internal Component_Section(System_Component Component, RO_CMC CMC) : this()
         {
-            Guid newGuid = Guid.NewGuid();
-
-            this.ID = newGuid;
+            this.ID = Guid.NewGuid();
 
             this.System_Component = Component;
             this.Name = "N/A";

@@ -42,8 +42,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         /// </summary>
         protected internal Inspection_Data(Component_Section ParentSection, DateTime InspDate, bool bAddFirstSample) : this()
         {
-            Guid newInspectionID = System.Guid.NewGuid();
-            this.INSP_DATA_ID = newInspectionID;
+            this.INSP_DATA_ID = System.Guid.NewGuid();
             this.Component_Section = ParentSection;
             this.InspectionDate = InspDate;
             this.InspectionSource = Sources.Inspection;

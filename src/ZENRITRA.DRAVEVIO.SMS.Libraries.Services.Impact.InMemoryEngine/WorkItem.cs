@@ -88,8 +88,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]
         protected internal WorkItem(int iFY, string sMIClass)
 		{
-			System.Guid nguid = System.Guid.NewGuid();
-			this.WorkItemID = nguid;
+			this.WorkItemID = System.Guid.NewGuid();
 			FundingFY = (short)iFY;
 			this.MIClass = sMIClass;
 			this.Status = 8;

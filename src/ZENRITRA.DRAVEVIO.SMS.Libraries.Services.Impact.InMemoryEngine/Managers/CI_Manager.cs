@@ -200,7 +200,6 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 		private void UpdateOrgMetrics(OrganizationHeirarchy org)
 		{
 			// set the ORG metrics themselves (for a quicker query)
-			var x = org.GetType().ToString();
 			org.ORG_CI = org.Organization_Building.Bldg_CI;
 			org.ORG_PI = org.Organization_Building.Bldg_PI;
 			org.ORG_FCI = org.Organization_Building.Bldg_FCI;
@@ -416,8 +415,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 			{
 				var sumAreas = facility.FunctionalAreas.Sum(fa => ((fa.FI ?? 100) * fa.AreaSize));
 				var sum = facility.FunctionalAreas.Sum(fa => fa.AreaSize);
-				var baseFIVar = sum != 0 ? sumAreas / sum : null;
-				return (double?)baseFIVar;
+				return sum != 0 ? sumAreas / sum : null;
 			}
 			else
 			{
@@ -440,9 +438,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 					result = instance.AssessmentResults.Where(ar => ar.Assessment_Question_ID == null).FirstOrDefault();
 				return new { facility, assessment, instance, result };
 			});
-			var weighted_result = (double?)(all_results.Sum(x => (x.result != null ? x.result.Result_Numeric ?? 100m : 100m) * (x.assessment.Weight ?? 1m)) / all_results.Sum(x => (x.assessment.Weight ?? 1m)));
-
-			return weighted_result;
+			return (double?)(all_results.Sum(x => (x.result != null ? x.result.Result_Numeric ?? 100m : 100m) * (x.assessment.Weight ?? 1m)) / all_results.Sum(x => (x.assessment.Weight ?? 1m)));
 		}
 
 		public static void RecalculateSectionCurvesRSLAndConditionIndexes(Component_Section section, DateTime eventDate, double betaShiftFactor)

@@ -333,9 +333,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
             }
            
             // Round the values up.
-            var returnResults = RoundToNearest(Convert.ToDouble(Convert.ToDecimal(currentcosts)*multiplierTotal + modifiertotal));
-
-            return returnResults;
+            return RoundToNearest(Convert.ToDouble(Convert.ToDecimal(currentcosts)*multiplierTotal + modifiertotal));
         }
 
        

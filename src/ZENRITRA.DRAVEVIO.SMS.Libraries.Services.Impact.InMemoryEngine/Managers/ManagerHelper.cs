@@ -31,8 +31,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                 latest = new AssessmentSet();
                 allAssessments.Select(a =>
                 {
-                    var ret = GetScenarioLatestAssessmentInstanceHavingNoSet(iaa, compareDate, a);
-                    return ret;
+                    return GetScenarioLatestAssessmentInstanceHavingNoSet(iaa, compareDate, a);
                 }).ToList().ForEach(ai =>
                 {
                     if (ai != null)
@@ -52,11 +51,9 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
         public static AssessmentInstance GetScenarioLatestAssessmentInstanceHavingNoSet(IAmAssessible iaa, DateTime compareDate,
             Assessment assessment)
         {
-            var instances = iaa.AssessmentInstances.Where(i0 => i0.AssessmentSets.Count == 0 &&
+            return iaa.AssessmentInstances.Where(i0 => i0.AssessmentSets.Count == 0 &&
                                                  i0.Assessment == assessment && (i0.FutureDate ?? i0.Date) <= compareDate)
                 .OrderByDescending(i1 => i1.FutureDate ?? i1.Date).FirstOrDefault();
-
-            return instances;
         }
     }
 }
