@@ -24,7 +24,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         {
             var results =
                 RSL_Records.Where(
-                    r => (r.Key1 == cmcId && r.ReferenceLevel == 6 && (r.HVACZone == iHvacZone ||
+                    r => (r.Key1 == cmcId && r.ReferenceLevel == (int)ReferenceLevel.Level.ComponentSection && (r.HVACZone == iHvacZone ||
                           r.HVACZone == 0)));
             return results.OrderByDescending(r => r.HVACZone == iHvacZone).FirstOrDefault();
         }

@@ -47,7 +47,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
 							RSL_Set rslSet =
 								sectionSetByCmcByHvacByRsl.First().First().First().Component.System.Facility.Site.Organization_Building.RSL_Set;
 
-							HashSet<RSL_Record> rslByReferenceLevel = rslSet.RSL_Records.Where(r => r.ReferenceLevel.Value == 6).ToHashSet();
+							HashSet<RSL_Record> rslByReferenceLevel = rslSet.RSL_Records.Where(r => r.ReferenceLevel.Value == (int)ReferenceLevel.Level.ComponentSection).ToHashSet();
 
 							Parallel.ForEach(sectionSetByCmcByHvacByRsl,
 								sectionsSetsByCmcByHvac =>

@@ -224,7 +224,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                 var projectWorkItem = w as ProjectWorkItem;
                 if (projectWorkItem != null)
                 {
-                    scenarioWorkItem.WorkItemType = 3;
+                    scenarioWorkItem.WorkItemType = (byte)WorkItem.WIType.Project;
                     scenarioWorkItem.ProjectName = projectWorkItem.Name;
                     scenarioWorkItem.MILink = projectWorkItem.OrganizationHeirarchy.ID;
                 }
@@ -232,7 +232,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                 var facilityWorkItem = w as FacilityWorkItem;
                 if (facilityWorkItem != null)
                 {
-                    scenarioWorkItem.WorkItemType = 2;
+                    scenarioWorkItem.WorkItemType = (byte)WorkItem.WIType.FacilityWorkItem;
                     scenarioWorkItem.Quantity = facilityWorkItem.Quantity;
                     scenarioWorkItem.CostLink = facilityWorkItem.CostLink;
                     scenarioWorkItem.MILink = facilityWorkItem.Facility.ID;
@@ -241,7 +241,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
                 var sectionWorkItem = w as ComponentSectionWorkItem;
                 if (sectionWorkItem != null)
                 {
-                    scenarioWorkItem.WorkItemType = 1;
+                    scenarioWorkItem.WorkItemType = (byte)WorkItem.WIType.ComponentSectionWorkItem;
                     scenarioWorkItem.RRRatio = sectionWorkItem.RRRatio;
                     scenarioWorkItem.PenaltyDelta = sectionWorkItem.PenaltyDelta;
                     scenarioWorkItem.OldCMCLink = sectionWorkItem.OriginalType.ID;

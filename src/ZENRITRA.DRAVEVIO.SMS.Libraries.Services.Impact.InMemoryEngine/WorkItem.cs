@@ -91,7 +91,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
 			this.WorkItemID = System.Guid.NewGuid();
 			FundingFY = (short)iFY;
 			this.MIClass = sMIClass;
-			this.Status = 8;
+			this.Status = (int)RO_Status.StatusType.Identified;
 			this.WorkCode = 1;
 			WorkFY = (short)iFY;
 			EstimatedCostOverwrite = false;

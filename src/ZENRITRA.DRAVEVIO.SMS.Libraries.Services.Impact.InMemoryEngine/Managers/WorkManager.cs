@@ -554,7 +554,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                     var temp = new List<WorkItem>();
                     temp =
                     _owner.AllWorkItems
-                        .Where(w => w.FundingFY == short.Parse(year1) && (w.Status == 10 || w.Status == 1 || w.Status == 11 || w.Status == 12 || w.Status == 3 || w.Status == 2))
+                        .Where(w => w.FundingFY == short.Parse(year1) && (w.Status == (int)RO_Status.StatusType.Budgeted || w.Status == (int)RO_Status.StatusType.Offered || w.Status == (int)RO_Status.StatusType.Accepted || w.Status == (int)RO_Status.StatusType.Closed || w.Status == (int)RO_Status.StatusType.Awarded || w.Status == (int)RO_Status.StatusType.Programmed))
                         .ToList();
 
                     completedWorkItems = completedWorkItems.Union(temp).ToList();
@@ -680,7 +680,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
 
             if (Building.PI != null && Building.PI < Building.Standard.MinimumPI) // bldg has replacement requirement
             {
-                Building.Status_ID = 4;
+                Building.Status_ID = (short)RO_Building_Status.StatusType.ToBeDemolished;
                 Building.Status_Year = (short)m_FY;
                 CreateBuildingWorkItem(Building, GetCostActivityById(_ConstructActivityId), "Replace " + Building.DisplayLabel, 0);
             }
@@ -1589,7 +1589,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                     // Set the status and LYear, we don't save to the database at this point
                     if (BWI.ActivityLink == _DemolishActivityId || BWI.ActivityLink == _ConstructActivityId)
                     {
-                        BWI.Facility.Status_ID = 8;
+                        BWI.Facility.Status_ID = (short)RO_Building_Status.StatusType.Demolished;
 
                         foreach (WorkItem workItem in BWI.Facility.AllWorkItems.ToList())
                         {
@@ -1624,7 +1624,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Manager
                 // Update all simulated work items
                 if (bSimulation)
                 { 
-                    BWI.Status = 4;
+                    BWI.Status = (int)RO_Status.StatusType.Completed;
                     BWI.ActualCost = BWI.EstimatedCost;
                     BWI.WorkFY = (short)m_FY;
                     BWI.DateCompleted = _currentDate;
