@@ -39,8 +39,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
         /// </summary>
         public Sample_Subcomponent(Sample_Data Sample, RO_CMC_SubComp SubComponent) : this()
         {
-            Guid newguid = Guid.NewGuid();
-            ID = newguid;
+            ID = Guid.NewGuid();
             SAMP_SUBCOMP_SAMP_ID = Sample.ID;
             this.RO_CMC_SubComp = SubComponent;
             NotApplicable = true;
