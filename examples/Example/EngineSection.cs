@@ -8,7 +8,7 @@ using ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Managers;
 
 namespace SMS.Example
 {
-    // 007 in-memory engine: a small building with two inspected sections; its predicted condition over a
+    // In-memory engine: a small building with two inspected sections; its predicted condition over a
     // few years (CI_Manager roll-up) and the repair, replace and paint costs of its sections (Cost_Manager, analyzer).
     public static class EngineSection
     {

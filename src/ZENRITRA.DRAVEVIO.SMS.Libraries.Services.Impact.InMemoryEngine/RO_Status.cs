@@ -22,7 +22,7 @@ namespace ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine
             Funded_ServiceCall = 11,
             Funded_SpecialProject = 12,
             AwaitingFunds_SpecialProject = 13,
-            // the work-item names WorkManager uses (WM pairs {10,1,11,12,3,2} with Budgeted..Programmed; new items get 8)
+            // the work-item names WorkManager uses; a new work item is Identified
             Identified = AwaitingFunds,
             Offered = Funded,
             Programmed = InProgress,

@@ -9,7 +9,7 @@ using ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Managers;
 
 namespace SMS.Tests
 {
-    // 007 in-memory engine, issue 7: condition prediction and roll-up (J7.1), cost estimates (J7.2).
+    // In-memory engine: condition prediction and roll-up, cost estimates.
     // Each test builds the entity graph the engine would have loaded: organization -> site -> complex ->
     // building -> system -> component -> section with inspections, RSL records, a cost book and inflation.
     public class EngineTests
@@ -125,7 +125,7 @@ namespace SMS.Tests
             return items.Sum(i => i.value * i.weight) / items.Sum(i => i.weight);
         }
 
-        // ---------------------------------------------------------------- J7.1 condition index
+        // ---------------------------------------------------------------- condition index
 
         [Fact]
         public void Rollup_PredictsEachSectionFromItsLatestInspectionAndRollsUpToTheOrganization()
@@ -291,7 +291,7 @@ namespace SMS.Tests
             Assert.Equal(100 - 3 * 60 / 7.0, s.ProjectedCCI.Value, 9);
         }
 
-        // ---------------------------------------------------------------- J7.2 costs
+        // ---------------------------------------------------------------- costs
 
         [Fact]
         public void SectionCosts_FromTheCostBookWithSizeMultipliersAndInflation()

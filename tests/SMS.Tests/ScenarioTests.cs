@@ -8,8 +8,8 @@ using ZENRITRA.DRAVEVIO.SMS.Libraries.Services.Impact.InMemoryEngine.Modules;
 
 namespace SMS.Tests
 {
-    // 007 in-memory engine, issue 9: the ScenarioManager set-up steps (SetupScenarioManager over LookupDataManager)
-    // that give the loaded sections their design life and CI family. Running a scenario reads the database (a later issue).
+    // In-memory engine: the ScenarioManager set-up steps (SetupScenarioManager over LookupDataManager)
+    // that give the loaded sections their design life and CI family. Running a scenario reads the database.
     public class ScenarioTests
     {
         // org -> site (service life book, HVAC zone 5) -> complex (HVAC zone 3) -> building -> one system, component and
