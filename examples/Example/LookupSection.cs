@@ -13,7 +13,7 @@ namespace SMS.Example
     {
         public static void Run()
         {
-            // A small lookup database in a SQLite file (the stand-in for SQL Server), with the schema that ships with 005.
+            // A small lookup database in a SQLite file (the stand-in for SQL Server), with the schema that ships with the lookup library.
             SqlServerStandIn.Register();
             string file = Path.Combine(Path.GetTempPath(), "sms-lookup-example.db");
             File.Delete(file);

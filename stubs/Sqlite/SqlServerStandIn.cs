@@ -1,4 +1,4 @@
-// Stands in for SQL Server under ADO.NET (the DataAccess layer of 005): registers System.Data.SQLite 2.0.4 with
+// Stands in for SQL Server under ADO.NET (the DataAccess layer of the lookup library): registers System.Data.SQLite 2.0.4 with
 // DbProviderFactories under the provider name "System.Data.SQLite", and gives SQLite connections the T-SQL
 // function that the lookups' SQL uses and SQLite lacks: RIGHT(text, n).
 // A program or test calls SqlServerStandIn.Register(), then names "System.Data.SQLite" as the provider in

@@ -25,7 +25,7 @@ namespace SMS.Tests
             SqlServerStandIn.Register();
         }
 
-        // A SQLite file holding the lookup schema that ships with 005, and rows for one roofing system.
+        // A SQLite file holding the lookup schema that ships with the lookup library, and rows for one roofing system.
         public LookupTests()
         {
             string connectionString = "Data Source=" + _file + ";BinaryGUID=False";
